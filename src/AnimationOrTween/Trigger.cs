@@ -1,0 +1,27 @@
+namespace AnimationOrTween
+{
+	/// <summary>
+	/// Tells tween when to activate.
+	/// </summary>
+
+	public enum Trigger
+	{
+		/// <summary>
+		/// Values are stored by number, so add new triggers only at the end.
+		/// </summary>
+		OnClick = 0,
+		OnHover = 1,
+		OnPress = 2,
+		OnHoverTrue = 3,
+		OnHoverFalse = 4,
+		OnPressTrue = 5,
+		OnPressFalse = 6,
+		OnActivate = 7,
+		OnActivateTrue = 8,
+		OnActivateFalse = 9,
+		OnDoubleClick = 10,
+		OnSelect = 11,
+		OnSelectTrue = 12,
+		OnSelectFalse = 13,
+	}
+}

@@ -1,0 +1,12 @@
+namespace Assets._PlayerScript
+{
+	internal enum E_SHOPDAIKU
+	{
+		/// <summary>
+		/// E_START is 0; later states follow implicitly in order.
+		/// </summary>
+		E_START = 0,
+		E_NORMAL,
+		E_KAIZOU_CONFIRM,
+	}
+}
