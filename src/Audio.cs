@@ -275,7 +275,7 @@ namespace Assets._PlayerScript
 			}
 		}
 		
-		public void PlayAsSE(string resourceName, bool canRensha)
+		public void PlayAsSE(string resourceName, bool canRensha = true)
 		{
 			PlayAsSE(resourceName, canRensha, true,Vector3.zero,0);
 		}

@@ -507,7 +507,7 @@ namespace Assets._PlayerScript
         /// <summary>
         /// 指定地点へ移動
         /// </summary>
-        public virtual void SetSelectedCnt(int xCnt, int yCnt)
+        public virtual void SetSelectedCnt(int xCnt, int yCnt = 0)
         {
             m_dwItemCntX = xCnt;
             m_dwItemCntY = yCnt;

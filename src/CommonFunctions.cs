@@ -109,7 +109,7 @@ namespace Assets._PlayerScript
         /// otherwise left/right is used. Only one key is handled per call, and the cursor sound
         /// plays on each step.
         /// </summary>
-        public static void NumUpLoop(ref int num, int numMax, bool isTate)
+        public static void NumUpLoop(ref int num, int numMax, bool isTate = true)
         {
             if (isTate)
             {

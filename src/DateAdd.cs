@@ -272,8 +272,7 @@ namespace Assets._PlayerScript
         {
             //まだ夏雪代などが入っていないためこの先の処理
             var vtYousei = new System.Collections.Generic.List<YouseiHelp>();
-            // Each entry is cast to YomeHelp, so a helper of another type throws here.
-            foreach (YomeHelp yo in Global.GetInstance().m_Savedata.YouseiHelpList)
+            foreach (YouseiHelp yo in Global.GetInstance().m_Savedata.YouseiHelpList)
             {
                 if (!yo.IsKeizoku())
                     vtYousei.Add((YouseiHelp)yo);

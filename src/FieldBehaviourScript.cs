@@ -350,7 +350,7 @@ namespace Assets._PlayerScript
                 PersonData personData = PersonManager.GetPersonData(chara.m_DispName, true);
                 // Only the key-moved entry becomes the heroine; every other entry uses the base
                 // person.
-                if (chara.m_e_movetype == ECharaMoveType.m_eKey) //十字キーで動けるやつだけ・・
+                if (chara.m_e_movetype == ECharaMoveType.E_Main) //十字キーで動けるやつだけ・・
                 {
                     //mainPersonのロードはこっち
                     obj = ObjectManager.GetObject("MainPerson");
@@ -684,14 +684,14 @@ namespace Assets._PlayerScript
                         }
 
                         NGUI2D.DrawUITexture("itemselect_tx4", itemicon, "item_select", true, 0.8f, 1);
-                        NGUI2D.DrawUILabel("itemselect_tx5", itemicon, MainPersonScript.Instance.GetPersonData().EquipItem.GetItemValue().m_having_cnt.ToString().ReplaceZenkakuNum2(), 22, Color.white, UIWidget.Pivot.Center, 1, true, 0, 2, UILabel.Overflow.ResizeFreely, 2);
+                        NGUI2D.DrawUILabel("itemselect_tx5", itemicon, CommonFunctions.ReplaceZenkakuNum2(MainPersonScript.Instance.GetPersonData().EquipItem.GetItemValue().m_having_cnt.ToString()), 22, Color.white, UIWidget.Pivot.Center, 1, true, 0, 2, UILabel.Overflow.ResizeFreely, 2);
                     }
                     else if (MainPersonScript.Instance.GetPersonData().EquipItemString == "じょうろ")
                     {
                         NGUI2D.DrawUITexture("itemselect_tx4", itemicon, "item_select", true, 0.8f, 1);
                         // For the watering can, the count shown is the water left rather than an
                         // item stack.
-                        NGUI2D.DrawUILabel("itemselect_tx5", itemicon, Global.GetInstance().m_Savedata.WaterCnt().ToString().ReplaceZenkakuNum2(), 22, Color.white, UIWidget.Pivot.Center, 1, true, 0, 2, UILabel.Overflow.ResizeFreely, 2);
+                        NGUI2D.DrawUILabel("itemselect_tx5", itemicon, CommonFunctions.ReplaceZenkakuNum2(Global.GetInstance().m_Savedata.WaterCnt().ToString()), 22, Color.white, UIWidget.Pivot.Center, 1, true, 0, 2, UILabel.Overflow.ResizeFreely, 2);
                     }
                 }
                 NGUI2D.DrawUILabel("itemselect_tx3", 

@@ -466,7 +466,7 @@ namespace Assets._PlayerScript
                 else if (!m_isEndRouteSet && IsTargetToEndTime())
                 {
                     m_isEndRouteSet = true;
-                    this.SetRouteToTarget(m_targetMas, m_endMas, m_targetTime, m_endTime, ref m_routeMasToEnd, ref m_dwEndSpeed);
+                    SetRouteToTarget(m_targetMas, m_endMas, m_targetTime, m_endTime, ref m_routeMasToEnd, ref m_dwEndSpeed);
                 }
             }
         }

@@ -179,7 +179,7 @@ namespace Assets._PlayerScript
             return DrawUILabel(sContent, rect, sContent, fontsize, fontColor, pivot, isTmp, 0, overflow);
         }
 
-        public static GameObject DrawUILabel(string sKey, Rect rect, string sContent, int fontsize, Color fontColor, UIWidget.Pivot pivot, bool isTmp = true, int panelNum = 0, UILabel.Overflow overflow = UILabel.Overflow.ResizeFreely)
+        public static GameObject DrawUILabel(string sKey, Rect rect, string sContent, int fontsize, Color fontColor, UIWidget.Pivot pivot = UIWidget.Pivot.Left, bool isTmp = true, int panelNum = 0, UILabel.Overflow overflow = UILabel.Overflow.ResizeFreely)
         {
             return DrawUILabel(sKey, rect, sContent, fontsize, fontColor, pivot, 1f, isTmp, panelNum, 0, overflow);
         }
@@ -367,7 +367,7 @@ namespace Assets._PlayerScript
         }
 
         //最背面で画面を覆う背景｀
-        public static GameObject DrawUITextureAsBackground(string sKey, string sName, bool isErasePerFrame, float alpha, int depth, int panel)
+        public static GameObject DrawUITextureAsBackground(string sKey, string sName, bool isErasePerFrame, float alpha, int depth, int panel = 0)
         {
 
             var aList = new List<UIAtlas>();

@@ -4,20 +4,6 @@ using UnityEngine.UI;
 
 namespace Assets._PlayerScript
 {
-	#region 列挙型
-
-	/// <summary>
-	/// 場所イベントの進行状態
-	/// </summary>
-	public enum EPlaceEvent
-	{
-		E_COMMAND_CHOICE,
-		E_TALK,
-		E_END_CONFIRM,
-	}
-
-	#endregion
-
 	/// <summary>
 	/// 場所イベント
 	/// </summary>

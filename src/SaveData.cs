@@ -359,7 +359,7 @@ namespace Assets._PlayerScript
 		{
 			AddItem(item.KeyName,1,-1);	
 		}
-		public void AddItem(string sName, int cnt, int rank)
+		public void AddItem(string sName, int cnt, int rank = -1)
 		{
 			if (!this.m_ItemsDataList.ContainsKey(sName))
 			{

@@ -4,13 +4,6 @@ using UnityEngine;
 
 namespace Assets._PlayerScript
 {
-	public enum E_SHOPDAIKU
-	{
-		E_START,
-		E_NORMAL,
-		E_KAIZOU_CONFIRM,
-	}
-
 	/// <summary>
 	/// 大工。
 	/// </summary>

@@ -4,14 +4,6 @@ using UnityEngine;
 
 namespace Assets._PlayerScript
 {
-	public enum E_SHOPKAJIYA
-	{
-		E_START,
-		E_NORMAL,
-		E_ITEM_CHOICE,
-		E_KAIZOU_CONFIRM,
-	}
-
 	/// <summary>
 	/// 鍛冶屋（魔理沙の店）。
 	/// </summary>

@@ -89,7 +89,7 @@ namespace Assets._PlayerScript
             // The icon square is the row height plus 10 and is shifted up and left by 5, so a 20
             // px row gets a 30 px icon at (-5, -5).
             UnityEngine.Rect r2 = new UnityEngine.Rect(rect.x - 5, rect.y-5, rect.height+10, rect.height+10 );
-            NGUI2D.DrawItemIcon(m_sKey + m_tCommandList[cnt].CommandStr + "_I", ItemManager.GetItem(m_tCommandList[cnt].CommandStr).KeyName, r2, true);
+            NGUI2D.DrawItemIcon(m_sKey + m_tCommandList[cnt].CommandStr + "_I", ItemManager.GetItem(m_tCommandList[cnt].CommandStr).KeyName, r2, true, m_layer);
             rect.x += r2.width;
             rect.width -= r2.width;
             NGUI2D.DrawUILabel(m_sKey + m_tCommandList[cnt].CommandStr, rect, m_tCommandList[cnt].CommandStr, m_dwFontSize, color, UIWidget.Pivot.Left, 1.0f, true, 0, 2, UILabel.Overflow.ResizeFreely, m_layer);
@@ -198,7 +198,7 @@ namespace Assets._PlayerScript
             }
 
             UnityEngine.Rect r2 = new UnityEngine.Rect(rect.x - 5, rect.y-5, rect.height + 10, rect.height + 10);
-            NGUI2D.DrawItemIcon(m_sKey+m_tCommandList[cnt].CommandStr+"_I", ItemManager.GetItem(m_tCommandList[cnt].CommandStr).KeyName, r2, true);
+            NGUI2D.DrawItemIcon(m_sKey+m_tCommandList[cnt].CommandStr+"_I", ItemManager.GetItem(m_tCommandList[cnt].CommandStr).KeyName, r2, true, m_layer);
             rect.x += r2.width;
             rect.width -= r2.width;
             NGUI2D.DrawUILabel(m_sKey + m_tCommandList[cnt].CommandStr, rect, m_tCommandList[cnt].CommandStr, m_dwFontSize, color, UIWidget.Pivot.Left,1.0f, true, 0, 2, UILabel.Overflow.ResizeFreely,m_layer);

@@ -50,7 +50,7 @@ namespace Assets._PlayerScript
                 SkillLevelData d;
 
                 d = new SkillLevelData();
-                List<string> datas = data.GetData((i + 1).ToString(), sSkillName);
+                List<string> datas = data.GetData((i + 1).ToString(), sSkillName, true);
                 // A row with at least two values is treated as present, but four columns are read,
                 // so a row with only two or three values throws.
                 if (datas.Count > 1)

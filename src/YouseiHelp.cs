@@ -424,18 +424,18 @@ namespace Assets._PlayerScript
 		{
 			// Width is forced to 270 whatever the caller passed.
 			rect = new Rect(rect.x,rect.y,270,rect.height);
-			NGUI2D.DrawUITexture(m_sName,rect);
+			NGUI2D.DrawUITexture(m_sName,rect,"panel");
 			Rect rectLabel = new Rect(rect.x + 15.0f,rect.y + 7.5f,rect.width - 30.0f,rect.height - 15.0f);
-			NGUI2D.DrawUILabel(m_sName + "_2",rectLabel,m_sName,22);
+			NGUI2D.DrawUILabel(m_sName + "_2",rectLabel,m_sName,22,Color.black,UIWidget.Pivot.TopLeft);
 			NGUI2D.DrawUILabel(m_sName + "_3",rectLabel,"残り" + CommonFunctions.ReplaceZenkakuNum2((m_neededDay - m_dwDayCnt).ToString()) + "日",22,Color.black,UIWidget.Pivot.TopRight);
 			rectLabel.y += rectLabel.height / 2.0f - 10.0f;
 			NGUI2D.DrawUILabel(m_sName + "_5",rectLabel,GetWorkContents(),22,Color.black,UIWidget.Pivot.Right);
 		}
 		public void DispInfo2(Rect rect)
 		{
-			NGUI2D.DrawUITexture(m_sName + "_6",rect);
+			NGUI2D.DrawUITexture(m_sName + "_6",rect,"panel");
 			Rect rectLabel = new Rect(rect.x + 10.0f,rect.y + 10.0f,rect.width - 20.0f,rect.height - 40.0f);
-			NGUI2D.DrawUILabel(m_sName + "_7",rectLabel,GetExplanation(),22,Color.black,UIWidget.Pivot.Center,true,NGUIText.Alignment.Left,UILabel.Overflow.ShrinkContent);
+			NGUI2D.DrawUILabel(m_sName + "_7",rectLabel,GetExplanation(),22,Color.black,UIWidget.Pivot.Center,true,0,UILabel.Overflow.ShrinkContent);
 		}
 		
 		public void DispWork(Rect rect)//GetPersonDataを参照してください
@@ -443,10 +443,10 @@ namespace Assets._PlayerScript
 			// Widget keys are prefixed with the helper's name so each helper's labels stay
 			// separate.
 			string key = m_sName + "info3";
-			NGUI2D.DrawUITexture(key,rect);
+			NGUI2D.DrawUITexture(key,rect,"panel");
 			Rect rect_label = new Rect(rect.x + 30.0f,rect.y + 20.0f,rect.width - 60.0f,rect.height - 40.0f);
 
-			NGUI2D.DrawUILabel(key + "_2",rect_label,m_sName,22);
+			NGUI2D.DrawUILabel(key + "_2",rect_label,m_sName,22,Color.black,UIWidget.Pivot.TopLeft);
 			rect_label.y += 30.0f;
 			NGUI2D.DrawUILabel(key + "_11",rect_label,"今日の成果");
 			NGUI2D.DrawUILabel(key + "_12",rect_label,CommonFunctions.ReplaceZenkakuNum2(GetPersonData().DaySagyouNum.ToString()) + "マス",22,Color.black,UIWidget.Pivot.TopRight);

@@ -1,0 +1,54 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace Tests
+{
+    /// <summary>
+    /// Runs the game the way a player starts it (host/ with a key script) in a fresh working
+    /// folder that sees the repository's Assets, and returns what it printed.
+    /// </summary>
+    public static class Game
+    {
+        public static readonly string Root = FindRoot();
+
+        static string FindRoot()
+        {
+            var dir = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "Assets"))) dir = Path.GetDirectoryName(dir);
+            return dir;
+        }
+
+        /// <summary>A working folder of its own, as a fresh install would have.</summary>
+        public static string NewFolder()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Directory.CreateSymbolicLink(Path.Combine(dir, "Assets"), Path.Combine(Root, "Assets"));
+            return dir;
+        }
+
+        public static string Run(string keys, string folder = null)
+        {
+            folder ??= NewFolder();
+            var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
+            {
+                WorkingDirectory = folder,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                StandardOutputEncoding = System.Text.Encoding.UTF8,
+            };
+            using var p = Process.Start(psi);
+            var errors = new System.Text.StringBuilder();
+            p.ErrorDataReceived += (s, e) => { lock (errors) errors.AppendLine(e.Data); };
+            p.BeginErrorReadLine();
+            p.StandardInput.Write(keys);
+            p.StandardInput.Close();
+            string output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            if (p.ExitCode != 0 || errors.ToString().Contains("Exception")) throw new Exception("the game stopped:\n" + output + errors);
+            return output;
+        }
+    }
+}
