@@ -19,6 +19,9 @@ namespace Host
         {
             Console.OutputEncoding = new UTF8Encoding(false);
             TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+            // Unity seeds Random itself; a fixed seed makes a run repeatable.
+            string seed = Environment.GetEnvironmentVariable("GAME_SEED");
+            if (seed != null) UnityEngine.Random.InitState(int.Parse(seed));
             Scenes.Boot();
             string line;
             while ((line = input.ReadLine()) != null)

@@ -28,6 +28,9 @@ namespace Tests
             return dir;
         }
 
+        /// <summary>Keys that start a new game and read the prologue and the first event.</summary>
+        public static readonly string NewGame = "wait 5\n" + string.Concat(System.Linq.Enumerable.Repeat("Z\nwait 10\n", 20)) + "wait 50\n";
+
         public static string Run(string keys, string folder = null)
         {
             folder ??= NewFolder();
@@ -39,6 +42,7 @@ namespace Tests
                 RedirectStandardError = true,
                 StandardOutputEncoding = System.Text.Encoding.UTF8,
             };
+            psi.Environment["GAME_SEED"] = "1";
             using var p = Process.Start(psi);
             var errors = new System.Text.StringBuilder();
             p.ErrorDataReceived += (s, e) => { lock (errors) errors.AppendLine(e.Data); };

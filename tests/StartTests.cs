@@ -7,7 +7,7 @@ namespace Tests
         [Fact]
         public void NewGamePlaysThePrologueThenShowsTheFieldHud()
         {
-            string screen = Game.Run("wait 5\nshow\n" + string.Concat(System.Linq.Enumerable.Repeat("Z\nwait 10\n", 20)) + "wait 50\nshow\n");
+            string screen = Game.Run("wait 5\nshow\n" + Game.NewGame + "show\n");
             Assert.Contains("冬の畑", screen);
             string hud = screen.Substring(screen.IndexOf("----") + 5);
             Assert.Contains("１日目", hud);
