@@ -602,11 +602,11 @@ namespace Assets._PlayerScript
                 {
                     m_frameCnt = 0;
                     var preTime = Global.GetInstance().m_Savedata.m_datetime;
-                    // At 5:50 the clock does not go to 6:00; the day ends instead with a sleep
-                    // message, and the heroine loses 15 HP and gains 10 fatigue for staying up.
+                    // At 5:50 the clock does not go to 6:00; the day ends instead, and the
+                    // heroine loses 15 HP and gains 10 fatigue for staying up.
                     if (Global.GetInstance().m_Savedata.m_datetime.Hour == 5 && Global.GetInstance().m_Savedata.m_datetime.Minute == 50)
                     {
-                        var dateAdd = new DateAdd(1, false, false, "お休み中･･････\r\n*END");
+                        var dateAdd = new DateAdd(1, false, false, null);
                         dateAdd.MoveImmedieately();
                         MainPersonScript.Instance.GetPersonData().UpHP(-15);
                         MainPersonScript.Instance.GetPersonData().Hirou += 10;

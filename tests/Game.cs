@@ -49,8 +49,13 @@ namespace Tests
             p.BeginErrorReadLine();
             p.StandardInput.Write(keys);
             p.StandardInput.Close();
-            string output = p.StandardOutput.ReadToEnd();
-            p.WaitForExit();
+            var reading = p.StandardOutput.ReadToEndAsync();
+            if (!p.WaitForExit(180000))
+            {
+                p.Kill(true);
+                throw new Exception("the game hung:\n" + errors);
+            }
+            string output = reading.Result;
             if (p.ExitCode != 0 || errors.ToString().Contains("Exception")) throw new Exception("the game stopped:\n" + output + errors);
             return output;
         }

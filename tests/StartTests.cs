@@ -4,16 +4,57 @@ namespace Tests
 {
     public class StartTests
     {
+        static string After(string screen, int shows) 
+        {
+            int at = 0;
+            for (int i = 0; i < shows; i++) at = screen.IndexOf("----", at) + 5;
+            return screen.Substring(at);
+        }
+
         [Fact]
         public void NewGamePlaysThePrologueThenShowsTheFieldHud()
         {
             string screen = Game.Run("wait 5\nshow\n" + Game.NewGame + "show\n");
             Assert.Contains("冬の畑", screen);
-            string hud = screen.Substring(screen.IndexOf("----") + 5);
+            string hud = After(screen, 1);
             Assert.Contains("１日目", hud);
             Assert.Contains("冬", hud);
             Assert.Contains("09時", hud);
             Assert.Contains("クワ", hud);
+        }
+
+        [Fact]
+        public void ArrowsWalkTileByTileAndTheTentBlocksTheWay()
+        {
+            // The tent is three tiles up: walking on stops in front of it, and Z there opens the house menu.
+            string screen = Game.Run(Game.NewGame + "Z\nwait 5\nshow\nUpArrow 100\nZ\nwait 5\nshow\n");
+            Assert.DoesNotContain("休息する", After(screen, 0).Split("----")[0]);
+            Assert.Contains("休息する", After(screen, 1));
+        }
+
+        [Fact]
+        public void HoldingXRuns()
+        {
+            // 14 frames reach the tile in front of the tent only when running.
+            Assert.DoesNotContain("休息する", Game.Run(Game.NewGame + "UpArrow 14\nwait 20\nZ\nwait 5\nshow\n"));
+            Assert.Contains("休息する", Game.Run(Game.NewGame + "UpArrow+X 14\nwait 20\nZ\nwait 5\nshow\n"));
+        }
+
+        [Fact]
+        public void TheClockMovesTenMinutesEvery150Frames()
+        {
+            string screen = Game.Run(Game.NewGame + "show\nwait 300\nshow\n");
+            Assert.Contains("09時 00分", screen.Split("----")[0]);
+            Assert.Contains("09時 20分", After(screen, 1));
+        }
+
+        [Fact]
+        public void StayingUpPast540EndsTheDayEvenWithManualMessages()
+        {
+            // Options: message speed 手動; then the night passes in the field.
+            string screen = Game.Run(Game.NewGame + "Space\nwait 5\nDownArrow\nDownArrow\nDownArrow\nZ\nwait 5\nLeftArrow\nwait 5\nX\nwait 5\nX\nwait 5\nwait 19000\nshow\n");
+            Assert.Contains("２日目", screen);
+            Assert.Contains("06時", screen);
         }
     }
 }
