@@ -38,7 +38,7 @@ namespace Host
             Make("EffectObjects");
             Make("groundcube");
             Make("EmptyFolder");
-            Make("MainPlaneTip");
+            Make("BasePlane", Make("MainPlaneTip")).AddComponent<Renderer>();
             var mapObject = Make("MapObject");
             foreach (var file in Directory.GetFiles("Assets/Resources/map", "*_data.txt").OrderBy(f => f))
             {
@@ -85,7 +85,6 @@ namespace Host
             Make("UpperPlane");
             Make("HelpYousei");
             Make("Directional light").AddComponent<Light>();
-            Make("BasePlane").AddComponent<Renderer>();
         }
     }
 }

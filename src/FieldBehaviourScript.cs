@@ -454,7 +454,7 @@ namespace Assets._PlayerScript
 
             DisplayMapObject(m_sMapName);
 
-            DropItemManager.Init(false);
+            DropItemManager.Init(true);
             //幻想ゲットイベント初期化
             MainScript.Instance.LoadHelpYousei();
         }

@@ -354,6 +354,7 @@ public class MainScript : MonoBehaviour
 		EquipManager.Initialize();
         ShopItemManager.Initialize();
         Global.Initialize();
+        Setting3Save.Load();
 		Global.GetInstance().m_Savedata.Initialize();
 
 		#endregion
