@@ -51,13 +51,16 @@ namespace Tests
         public void LoadRebuildsTheFieldFromTheSave()
         {
             string folder = Game.NewFolder();
-            Game.Run(Game.NewGame + "wait 160\n" + Menu(4) + SaveSlot1, folder);
+            // Eat one of the two 薬草, let ten minutes pass, save.
+            Game.Run(Game.NewGame + Menu(1) + "Z\nwait 3\nZ\nwait 3\nZ\nwait 60\nZ\nwait 10\nX\nwait 3\nX\nwait 3\n"
+                + "wait 160\n" + Menu(4) + SaveSlot1, folder);
             string screen = Game.Run(Game.NewGame + Menu(5) + "DownArrow\nZ\nwait 90\nshow\nZ\nwait 5\n"
-                + "UpArrow\nZ\nwait 90\nshow\nZ\nwait 60\nshow\n", folder);
+                + "UpArrow\nZ\nwait 90\nshow\nZ\nwait 60\nshow\n" + Menu(1) + "show\n", folder);
             string[] shows = screen.Split("----\n");
             Assert.Contains("２番には何も書かれていないわ。", shows[0]);
             Assert.Contains("１番の記録から始めるわ。いいかしら？", shows[1]);
             Assert.Contains("09時 10分", shows[2]);
+            Assert.Contains("薬草\n1\n", shows[3]);
         }
 
         [Fact]
