@@ -42,7 +42,7 @@ namespace Assets._PlayerScript
 			// Marks the recipe as known after a success.
 			m_target_item.GetItemValue().KnowhowLV = 3;
 
-			m_tMessage.SetScript("やった、新しい料理が出来たわ！\r\n*SLP30\r\n");
+			m_tMessage.SetScript("やった、新しい料理が出来たわ！\r\n*SLP 30\r\n");
 			if (m_target_item.GetShortageKizaiNum() > 0)
 			{
 				string kizaiStr = string.Empty;

@@ -22,11 +22,9 @@ public class CookByManual : ItemKindCommandBox
 
     protected override bool IsItemJoukenOK (string key)
     {
-        // Only owned items are offered. Once an ingredient has been picked, any key that differs
-        // from some chosen item is excluded, so after the first pick only that same item passes,
-        // and two different picks exclude everything.
+        // Only owned items are offered, and items already picked are excluded.
         return Global.GetInstance ().m_Savedata.m_ItemsDataList [key].m_having_cnt > 0 && 
-            !m_tZairyouItems.Any (s=> key != s.KeyName);
+            !m_tZairyouItems.Any (s=> key == s.KeyName);
     }
 
     protected override void SetScrollCommandBox ()
