@@ -196,9 +196,7 @@ namespace Assets._PlayerScript
 		{
 			get
 			{
-				// Compares with the saved date's day, not the current game time used for day of
-				// week.
-				return m_dateList.Count == 0 || m_dateList.Any((s) => { return CommonFunctions.IntParse(s) == Global.GetInstance().m_Savedata.m_saveDatetime.Day; });
+				return m_dateList.Count == 0 || m_dateList.Any((s) => { return CommonFunctions.IntParse(s) == Global.GetInstance().m_Savedata.m_datetime.Day; });
 			}
 		}
 

@@ -288,9 +288,7 @@ namespace Assets._PlayerScript
             {
                 //すでに該当charakeyNameを含むCharaDataは削除して追加する
                 //ただしキャラ名が違うが位置は同じ座標に別のキャラがいる場合は呼出中かも知れないので削除しない。
-                m_charaFieldData.RemoveAll(c => !tmpCharaFieldData.Any(t => t.m_keyName == c.m_keyName));
-                // Entries whose key is already held are kept as they are and the freshly read copy
-                // is discarded, so only keys new to this map are appended.
+                m_charaFieldData.RemoveAll(c => tmpCharaFieldData.Any(t => t.m_keyName == c.m_keyName));
                 tmpCharaFieldData.RemoveAll(t => m_charaFieldData.Any(c => c.m_keyName == t.m_keyName));
                 m_charaFieldData.AddRange(tmpCharaFieldData);
             }
@@ -403,9 +401,9 @@ namespace Assets._PlayerScript
         {
             if (charaObject.Any(c => c.name == sKeyName))
             {
-                // Only the first object with that name is destroyed, and it stays in charaObject.
                 var obj = charaObject.First(c => c.name == sKeyName);
                 Destroy(obj);
+                charaObject.Remove(obj);
             }
         }
 

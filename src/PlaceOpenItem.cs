@@ -122,9 +122,7 @@ namespace Assets._PlayerScript
             get
             {
 
-                // Unlike the weekday and season checks, this one passes only when the saved day is
-                // listed.
-                return m_holidayDay.Count == 0 || m_holidayDay.Any(s => s == Global.GetInstance().m_Savedata.m_saveDatetime.Day);
+                return m_holidayDay.Count == 0 || !m_holidayDay.Any(s => s == Global.GetInstance().m_Savedata.m_datetime.Day);
             }
         }
 
@@ -133,11 +131,10 @@ namespace Assets._PlayerScript
         /// </summary>
         protected bool IsTimeNG
         {
-            // The range is closed time, so being inside it, both ends included, makes the place
-            // shut.
+            // The range is opening time, so being outside it makes the place shut.
             get
             {
-                return m_currentime >= m_minTime && m_currentime <= m_maxTime;
+                return !(m_currentime >= m_minTime && m_currentime <= m_maxTime);
             }
         }
 
