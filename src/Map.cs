@@ -76,7 +76,7 @@ namespace Assets._PlayerScript
         /// </summary>
         public void UpdateDaily()
         {
-            Global.GetInstance().m_Savedata.GetFieldData(FieldBehaviourScript.Instance.MapName).ForEach(line => line.ForEach(mas => mas.UpdateSakumotu()));
+            Global.GetInstance().m_Savedata.GetFieldData("太陽の畑").ForEach(line => line.ForEach(mas => mas.UpdateSakumotu()));
         }
 
         /// <summary>

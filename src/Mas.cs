@@ -433,7 +433,7 @@ namespace Assets._PlayerScript
 
             m_sSakumotuJoutaiName = "形態6";
             // The ground is also replaced with withered leaves, and both image lists are rebuilt.
-            SetNewData(m_sMasNameBase, m_sMasNameEvent, 0.1f, FieldBehaviourScript.Instance.MapName, true, true);
+            SetNewData(m_sMasNameBase, m_sMasNameEvent, 0.1f, "太陽の畑", true, true);
             m_childMas.ForEach(m => m.Kareru(true));
         }
 

@@ -511,7 +511,7 @@ namespace Assets._PlayerScript
             // dropped below 5, 2 = HP reached zero, 3 = fatigue crossed 5 or 10, 5 = fatigue
             // crossed 15, 0 = no threshold crossed. A drop from 6 to 0 returns 1, not 2, because
             // the first test already matches.
-            if (nowHP > 5 && this.HP < 5)
+            if (nowHP >= 5 && this.HP < 5)
             {
                 return 1;
             }
