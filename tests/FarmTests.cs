@@ -44,7 +44,7 @@ namespace Tests
             }
 
             /// <summary>Uses the thing in hand (Z) and waits out the animation.</summary>
-            public Walk Use(int wait = 40) => Keys("Z, wait " + wait);
+            public Walk Use() => Keys("Z, wait 40");
 
             /// <summary>Rests in the tent until the next morning and comes back out at (24,29).</summary>
             public Walk Rest() => To(24, 29, "Up").Keys("Z, wait 5, DownArrow, Z, wait 5, Z, wait 5, Z, wait 300").At(24, 29);
