@@ -1204,7 +1204,7 @@ namespace Assets._PlayerScript
             }
             else if (sCmd == "HELP")
             {
-                string description = argumentList.Count > 3 ? argumentList[3] : string.Empty;
+                string description = argumentList.Count > 3 ? argumentList[3] : "太陽の畑";
                 Global.GetInstance().m_Savedata.YouseiHelpList.Add(new YouseiHelp(argumentList[0], YouseiHelp.GetEWork(argumentList[2]), CommonFunctions.IntParse(argumentList[1]), description));
             }
             else if (sCmd == "ENDING")

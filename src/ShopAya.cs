@@ -73,7 +73,7 @@ namespace Assets._PlayerScript
             string checkdaynumber = m_dataContent.GetData(cnt, "経過日数");
             // Event flags are split on colons, and every listed flag must be non-zero for the row
             // to qualify.
-            List<string> eventflgArr = m_dataContent.GetData(cnt, "経過日数").Split(':').ToList();
+            List<string> eventflgArr = m_dataContent.GetData(cnt, "イベントフラグ").Split(':').ToList();
 
             // A row with no place always qualifies; otherwise it must be on the current map, not
             // bought yet, within the affection, talk-count and day thresholds, and pass the event

@@ -70,7 +70,7 @@ namespace Assets._PlayerScript
 				Global.GetInstance().m_Savedata.m_houseZouchikuLeftDays = -1;
 
 				//工事が終わったことを教える
-				m_tMessage.SetShortMessage( "Message8" );
+				m_tMessage.SetScript( SerihuManager.GetShopSerihu( GetPlaceName(), "Message9" ), 0 );
 
 				m_eShopDaiku = E_SHOPDAIKU.E_NORMAL;
 

@@ -501,10 +501,9 @@ namespace Assets._PlayerScript
         protected virtual void Buy(ShopCommandItem item, int num)
         {
             string keyName = item.CommandStr;
-            // The check is strict, so a purchase that would exactly fill the basket goes home;
-            // this differs from UpdateCommand's refusal check, which lets a purchase count as
-            // fitting when it exactly fills the basket.
-            if (Global.GetInstance().m_Savedata.KagoCapacity > num + Global.GetInstance().m_Savedata.GetHavingTotalItemNum())
+            // A purchase that exactly fills the basket still goes into it, as UpdateCommand's
+            // refusal check counts it as fitting.
+            if (Global.GetInstance().m_Savedata.KagoCapacity >= num + Global.GetInstance().m_Savedata.GetHavingTotalItemNum())
 	        {
                 Global.GetInstance().m_Savedata.AddItem(keyName, num, 100);
                 this.m_tMessage.SetScript(this.GetMessage6(), 0);

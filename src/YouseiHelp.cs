@@ -460,7 +460,7 @@ namespace Assets._PlayerScript
 			NGUI2D.DrawUILabel(key + "_17",rect_label,CommonFunctions.ReplaceZenkakuNum2(GetPersonData().ShuukakuNum.ToString()) + "マス",22,Color.black,UIWidget.Pivot.TopRight);
 			rect_label.y += 30.0f;
 			NGUI2D.DrawUILabel(key + "_18",rect_label,"採掘");
-			NGUI2D.DrawUILabel(key + "_19",rect_label,CommonFunctions.ReplaceZenkakuNum2(GetPersonData().SaikutuDayCnt.ToString()) + "マス",22,Color.black,UIWidget.Pivot.TopRight);
+			NGUI2D.DrawUILabel(key + "_19",rect_label,CommonFunctions.ReplaceZenkakuNum2(GetPersonData().SeichiNum.ToString()) + "マス",22,Color.black,UIWidget.Pivot.TopRight);
 			rect_label.y += 30.0f;
 			NGUI2D.DrawUILabel(key + "_20",rect_label,"アイテム取得");
 			NGUI2D.DrawUILabel(key + "_21",rect_label,CommonFunctions.ReplaceZenkakuNum2(GetPersonData().GetItemList.Sum(k => k.Value).ToString()) + "マス",22,Color.black,UIWidget.Pivot.TopRight);
@@ -468,13 +468,13 @@ namespace Assets._PlayerScript
 			NGUI2D.DrawUILabel(key + "_4",rect_label,"作業累計");
 			NGUI2D.DrawUILabel(key + "_5",rect_label,CommonFunctions.ReplaceZenkakuNum2(GetPersonData().TotalNum.ToString()) + "マス",22,Color.black,UIWidget.Pivot.TopRight);
 			rect_label.y += 30.0f;
-			NGUI2D.DrawUILabel(key + "_20",rect_label,"１日平均");
+			NGUI2D.DrawUILabel(key + "_22",rect_label,"１日平均");
 			string s = "--";
 			// Shows "--" until at least one help day is counted. Otherwise the total is rounded to
 			// whole tiles, for example 130 over 3 days gives 43.
 			if(GetPersonData().HelpDayCnt > 0)
 				s = CommonFunctions.ReplaceZenkakuNum2(Mathf.RoundToInt((float)GetPersonData().TotalNum / (float)GetPersonData().HelpDayCnt).ToString());
-			NGUI2D.DrawUILabel(key + "_21",rect_label,s + "マス",22,Color.black,UIWidget.Pivot.TopRight);
+			NGUI2D.DrawUILabel(key + "_23",rect_label,s + "マス",22,Color.black,UIWidget.Pivot.TopRight);
 			GetPersonData().DrawTatieImage("help" + Name,new Rect(Screen.width / 2 - 100,400.0f,600.0f,0.0f),-5,false,false,1.0f,0,true);
 		}
 		protected string GetExplanation()

@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Shops, the smith, the carpenter, 文's tips and helpers, reached in 商店街 (world map): signs
+    /// x1..7 are 文 鈴奈庵 雑貨屋 香霖堂 鈴仙 霧雨魔法店 地霊殿大工; the player arrives at x4.
+    /// </summary>
+    public class ShopTests
+    {
+        const string ToTown = "DownArrow 600\nwait 20\nDownArrow\nDownArrow\nZ\nwait 40\n";
+        static string ToFarm(int dx) => (dx < 0 ? "RightArrow " : "LeftArrow ") + (13 * Math.Abs(dx) + 1) + "\nDownArrow 60\nwait 20\nZ\nwait 40\n";
+        const string Sleep = "UpArrow 26\nZ\nwait 5\nDownArrow\nZ\nwait 5\nZ\nwait 5\nZ\nwait 300\n";
+        const string Till3 = "LeftArrow 26\nDownArrow 77\nZ\nwait 40\nDownArrow 13\nZ\nwait 40\nDownArrow 13\nZ\nwait 40\nRightArrow 26\n";
+        const string Helpers = "Space\nwait 10\nDownArrow\nDownArrow\nZ\nwait 10\nshow\n";
+
+        static string Sign(int dx) =>
+            string.Concat(Enumerable.Repeat(dx < 0 ? "LeftArrow 13\n" : "RightArrow 13\n", Math.Abs(dx))) + "UpArrow 40\nZ\nwait 30\n";
+
+        static string Z(int n) => string.Concat(Enumerable.Repeat("Z\nwait 20\n", n));
+
+        [Fact]
+        public void KorindoSellsABasketBuysHerbsAndTalks()
+        {
+            string s = Game.Run(Game.NewGame + ToTown + Sign(0) + "Z\nwait 30\nZ\nwait 30\nZ\nwait 10\nZ\nwait 10\nZ\nwait 10\nshow\n"
+                + "wait 30\nZ\nwait 10\nX\nwait 5\nDownArrow\nZ\nwait 30\nZ\nwait 10\nZ\nwait 10\nZ\nwait 10\nshow\n"
+                + "Z\nwait 10\nX\nwait 5\nDownArrow\nZ\nwait 40\nshow\n");
+            var shows = s.Split("----");
+            Assert.Contains("500円\n毎度あり。", shows[0]);
+            Assert.Contains("508円\n毎度あり。", shows[1]);
+            Assert.Contains("外の世界の道具も置いているよ。", shows[2]);
+        }
+
+        [Fact]
+        public void PurchaseThatExactlyFillsTheBasketGoesIntoIt()
+        {
+            // 12 items held (five tools, five seeds, two herbs) + 28 seeds = the basket's 40.
+            string s = Game.Run(Game.NewGame + ToTown + Sign(-1) + Z(3) + string.Concat(Enumerable.Repeat("RightArrow\n", 27)) + Z(2) + "show\n");
+            Assert.Contains("440円\n毎度あり。", s);
+        }
+
+        [Fact]
+        public void SmithUpgradesTheHoeAfterADay()
+        {
+            string s = Game.Run(Game.NewGame + Till3 + ToTown + Sign(2) + "Z\nwait 20\nDownArrow\nZ\nwait 20\n" + Z(3) + "show\n" + Z(1)
+                + ToFarm(2) + Sleep + ToTown + Sign(2) + "show\n" + Z(1) + "DownArrow\nZ\nwait 20\n" + Z(1) + "show\n");
+            var shows = s.Split("----");
+            Assert.Contains("500円\n預かったぜ。", shows[0]);
+            Assert.Contains("クワの改造終わってるぜ", shows[1]);
+            Assert.Contains("クワ\n Lv２", shows[2]);
+        }
+
+        [Fact]
+        public void AyaSellsTheDaysTipOnce()
+        {
+            // Tip 1 is for day counts from 1, with event flag 0 (set by the first event).
+            string s = Game.Run(Game.NewGame + Sleep + ToTown + Sign(-3) + Z(1) + "DownArrow\nZ\nwait 20\nZ\nwait 40\nshow\n" + Z(1) + "DownArrow\nZ\nwait 20\nshow\n");
+            var shows = s.Split("----");
+            Assert.Contains("カブは植えてから毎日水をやると育つそうですよ。", shows[0]);
+            Assert.Contains("900円", shows[0]);
+            Assert.Contains("900円", shows[1]);
+        }
+
+        [Fact]
+        public void HelpWithoutAPlaceMinesTheFarm()
+        {
+            string s = Game.Run(Game.NewGame + ToTown + "RightArrow 39\nDownArrow\nZ\nwait 30\nZ\nwait 20\nwait 2200\n" + Helpers);
+            Assert.Contains("太陽の畑へ採掘に ０マス ０マス １０マス", s.Replace("\n", " "));
+            Assert.Contains("アイテム取得", s);
+            Assert.Contains("１日平均", s);
+        }
+
+        [Fact]
+        public void FairyRefusesTwiceThenAgreesToWaterAndWatersTheTilledTiles()
+        {
+            // With the fixed seed the recruit roll fails on days 1 and 2 and succeeds on day 3.
+            const string Ask = "LeftArrow 39\nDownArrow\nZ\nwait 30\nZ\nwait 20\nZ\nwait 40\n";
+            const string Back = "Z\nwait 20\nRightArrow 40\nDownArrow 60\nwait 20\nZ\nwait 40\n";
+            string s = Game.Run(Game.NewGame + Till3 + ToTown + Ask + "show\n" + Back + Sleep + ToTown + Ask + Back + Sleep
+                + ToTown + Ask + Z(2) + "wait 20\nshow\n" + Z(1) + "wait 1500\n" + Helpers);
+            var shows = s.Split("----");
+            Assert.Contains("うーん、今日はやめておきます。", shows[0]);
+            Assert.Contains("はい、がんばりますね！", shows[1]);
+            Assert.Contains("残り１日", shows[2]);
+            Assert.Contains("水やり作業 ３マス", shows[2].Replace("\n", " "));
+        }
+
+        [Fact]
+        public void CarpenterWantsMoreFriendshipFirst()
+        {
+            // Extending needs affection 20 or more than 10 talks with ヤマメ, and 10000 yen.
+            string s = Game.Run(Game.NewGame + ToTown + Sign(3) + "show\n" + Z(1) + "DownArrow\nZ\nwait 30\nshow\n");
+            var shows = s.Split("----");
+            Assert.Contains("家の改築なら任せておくれ。", shows[0]);
+            Assert.Contains("もう少し仲良くなってからだね。", shows[1]);
+        }
+    }
+}
