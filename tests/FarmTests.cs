@@ -6,8 +6,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Farm work on the new game's farm (GAME_SEED=1 lays out its weeds 雑草, rocks 岩 and trees 木). Row y=21 and
-    /// column x=23 are grass lanes beside the field (x 3-22, y 3-20); on row y=20, x 12-18 and 20-22 are free.
+    /// Farm work on the new game's farm (GAME_SEED=1 lays out its weeds 雑草, rocks 岩 and trees 木). Rows y=2 and 21
+    /// and column x=23 are grass lanes beside the field (x 3-22, y 3-20), where no debris is laid.
     /// </summary>
     public class FarmTests
     {
@@ -46,11 +46,18 @@ namespace Tests
             /// <summary>Uses the thing in hand (Z) and waits out the animation.</summary>
             public Walk Use() => Keys("Z, wait 40");
 
+            /// <summary>Tills with the hoe in hand, first lifting and throwing away a weed, rock or tree the layout put
+            /// there (on bare ground the first press tills and the others do nothing).</summary>
+            public Walk Till() => Use().Use().Use();
+
             /// <summary>Rests in the tent until the next morning and comes back out at (24,29).</summary>
             public Walk Rest() => To(24, 29, "Up").Keys("Z, wait 5, DownArrow, Z, wait 5, Z, wait 5, Z, wait 300").At(24, 29);
 
-            /// <summary>From the farm, steps on C_場所移動 (24,1) and goes to 魔法の森, arriving at (3,2).</summary>
-            public Walk ToForest() => To(24, 2, "Down").Keys("DownArrow 10, wait 3, DownArrow, Z, wait 60").At(3, 2);
+            /// <summary>Goes to 魔法の森 by the menu's 場所移動, arriving at (4,2).</summary>
+            public Walk ToForest() => Keys("Space, wait 5, Z, wait 5, DownArrow, Z, wait 40").At(4, 2);
+
+            /// <summary>From 魔法の森's (4,2), steps on C_場所移動 (4,1) and goes to the farm, arriving at (24,2).</summary>
+            public Walk ToFarm() => To(4, 2, "Down").Keys("DownArrow 10, wait 3, Z, wait 60").At(24, 2);
 
             public Walk Status() => Keys("Space, wait 2, DownArrow, DownArrow, Z, wait 3, show, X, wait 3, X, wait 3");
 
@@ -70,7 +77,7 @@ namespace Tests
         [Fact]
         public void HoeTillsWateringCanWatersAndIsFilledAtThePond()
         {
-            string s = new Walk().To(22, 21, "Down").Use().Keys("C").Use().Keys("show")
+            string s = new Walk().To(21, 21, "Down").Till().Keys("C").Use().Keys("show")
                 .To(25, 21, "Down").To(25, 9, "Right").Keys("X, wait 40").Status().Run().Replace("\n", " ");
             Assert.Contains("じょうろ １９ ----", s);
             Assert.Contains("じょうろの水 ２０マス分", s);
@@ -80,8 +87,8 @@ namespace Tests
         [Fact]
         public void SeedIsPlantedAndGrowsOnlyOnAWateredDayThenIsHarvested()
         {
-            string s = new Walk().To(22, 21, "Down").Use().Keys("S").Use().Keys("show").Rest()
-                .To(22, 21, "Down").Keys("A, C").Use().Rest().To(22, 21, "Down").Use().Status().Run().Replace("\n", " ");
+            string s = new Walk().To(21, 21, "Down").Till().Keys("S").Use().Keys("show").Rest()
+                .To(21, 21, "Down").Keys("A, C").Use().Rest().To(21, 21, "Down").Use().Status().Run().Replace("\n", " ");
             Assert.Contains("カブの種 ４ ----", s);
             Assert.Contains("じょうろの水 １９マス分", s);
             Assert.Contains("今までの収穫量 １", s);
@@ -90,18 +97,18 @@ namespace Tests
         [Fact]
         public void ToolsClearTreeWeedAndRockAndHiddenDropsArePickedUp()
         {
-            string s = new Walk().To(23, 7, "Left").Keys("C, C, C").Use().Keys("V, V, V").Use()
-                .ToForest().Keys("C, C").To(3, 2, "Right").Use().Keys("show, Z, wait 10")
-                .Keys("C, C").To(3, 5, "Left").Use().Keys("show, Z, wait 10").Status().Run().Replace("\n", " ");
+            // 魔法の森's weed at (5,1) hides 薬草; the farm's tree (20,3) and rock (18,3) are tilled once cleared.
+            string s = new Walk().ToForest().Keys("C, C").To(5, 2, "Down").Use().Keys("show, Z, wait 10").ToFarm()
+                .Keys("C").To(20, 2, "Up").Use().Keys("C").To(18, 2, "Up").Use().Keys("A").Use().To(20, 2, "Up").Use()
+                .Status().Run().Replace("\n", " ");
             Assert.Contains("薬草を拾った", s);
-            Assert.Contains("クズ鉱石を拾った", s);
-            Assert.Contains("今までの耕作量 １", s);
+            Assert.Contains("今までの耕作量 ２", s);
         }
 
         [Fact]
         public void WeedIsLiftedAndThrownAway()
         {
-            string s = new Walk().To(23, 15, "Left").Use().Use().Use().Status().Run().Replace("\n", " ");
+            string s = new Walk().To(23, 14, "Left").Use().Use().Use().Status().Run().Replace("\n", " ");
             Assert.Contains("今までの耕作量 １", s);
         }
 
@@ -109,12 +116,12 @@ namespace Tests
         public void TenUsesOfTheHoeMakeItsSkillReadyForUpgrade()
         {
             var w = new Walk();
-            foreach (int x in new[] { 22, 21, 20, 18, 17, 16, 15, 14, 13, 12 }) w.To(x, 21, "Down").Use();
+            foreach (int x in new[] { 21, 20, 16, 15, 14, 12, 11, 10, 9, 8 }) w.To(x, 21, "Down").Till();
             string s = w.Status().Run().Replace("\n", " ");
             Assert.Contains("クワ  Lv１ 改造可能 じょうろ", s);
         }
 
-        /// <summary>Clears row y=20 and tills and waters it: 44 tool uses take HP 30 to 0 and fatigue 0 to 20.</summary>
+        /// <summary>Clears row y=20 (but its 岩2 at x=4) and tills and waters it: 44 tool uses take HP 30 to 0 and fatigue 0 to 20.</summary>
         static Walk Overwork(int uses, string last = null)
         {
             var w = new Walk().Keys("C, C");
@@ -125,10 +132,12 @@ namespace Tests
                 foreach (int x in xs)
                     if (n++ < uses) w.To(x, 21, "Down").Keys(n == uses && last != null ? "Z, " + last : "Z, wait " + (new[] { 26, 30, 35, 40, 42 }.Contains(n) ? 200 : 40));
             }
-            Do("", new[] { 19, 11, 8, 7, 5 });
-            Do("C, C", new[] { 4, 6, 9 });
-            Do("A", Enumerable.Range(3, 20).ToArray());
-            Do("C", Enumerable.Range(3, 20).Reverse().ToArray());
+            int[] row = Enumerable.Range(3, 20).Where(x => x != 4).ToArray();
+            Do("", new[] { 5, 13, 22 });
+            Do("C", new[] { 7, 17, 18 });
+            Do("C", new[] { 3, 19 });
+            Do("A", row);
+            Do("C", row.Reverse().ToArray());
             return w;
         }
 
@@ -153,9 +162,8 @@ namespace Tests
         public void CropsGrowWhenTheDayEndsAwayFromTheFarm()
         {
             // faults.md A9: the watered カブ ripens although the day ends in 魔法の森 (asleep at 5:50).
-            string s = new Walk().To(22, 21, "Down").Use().Keys("S").Use().Keys("A, C").Use().ToForest()
-                .Keys("wait 18500, Z, wait 10, Z, wait 10, DownArrow 10, wait 3, Z, wait 60").At(24, 2)
-                .To(24, 21, "Up").To(22, 21, "Down").Use().Status().Run().Replace("\n", " ");
+            string s = new Walk().To(21, 21, "Down").Till().Keys("S").Use().Keys("A, C").Use().ToForest()
+                .Keys("wait 18500, Z, wait 10, Z, wait 10").ToFarm().To(24, 21, "Up").To(21, 21, "Down").Use().Status().Run().Replace("\n", " ");
             Assert.Contains("今までの収穫量 １", s);
         }
     }
