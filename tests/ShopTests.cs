@@ -13,7 +13,8 @@ namespace Tests
         const string ToTown = "DownArrow 600\nwait 20\nDownArrow\nDownArrow\nDownArrow\nZ\nwait 40\n";
         static string ToFarm(int dx) => (dx < 0 ? "RightArrow " : "LeftArrow ") + (13 * Math.Abs(dx) + 1) + "\nDownArrow 60\nwait 20\nZ\nwait 40\n";
         const string Sleep = "UpArrow 26\nZ\nwait 5\nDownArrow\nZ\nwait 5\nZ\nwait 5\nZ\nwait 300\n";
-        const string Till3 = "LeftArrow 26\nDownArrow 77\nZ\nwait 40\nDownArrow 13\nZ\nwait 40\nDownArrow 13\nZ\nwait 40\nRightArrow 26\n";
+        // Tills (20,20), (20,19), (20,18), free in the fixed seed's layout; the walks there and back are on grass.
+        const string Till3 = "LeftArrow 52\nDownArrow 77\nZ\nwait 40\nDownArrow 13\nZ\nwait 40\nDownArrow 13\nZ\nwait 40\nUpArrow 26\nRightArrow 52\n";
         const string Helpers = "Space\nwait 10\nDownArrow\nDownArrow\nZ\nwait 10\nshow\n";
 
         static string Sign(int dx) =>
@@ -75,10 +76,12 @@ namespace Tests
         [Fact]
         public void FairyRefusesTwiceThenAgreesToWaterAndWatersTheTilledTiles()
         {
-            // With the fixed seed the recruit roll fails on days 1 and 2 and succeeds on day 3.
+            // With the fixed seed (each day's first town visit draws the people's facings, the talk
+            // and the roll draw too) a day-1 visit without a talk makes the roll fail on days 2 and 3
+            // and succeed on day 4.
             const string Ask = "LeftArrow 39\nDownArrow\nZ\nwait 30\nZ\nwait 20\nZ\nwait 40\n";
-            const string Back = "Z\nwait 20\nRightArrow 40\nDownArrow 60\nwait 20\nZ\nwait 40\n";
-            string s = Game.Run(Game.NewGame + Till3 + ToTown + Ask + "show\n" + Back + Sleep + ToTown + Ask + Back + Sleep
+            const string Leave = "DownArrow 60\nwait 20\nZ\nwait 40\n", Back = "Z\nwait 20\nRightArrow 40\n" + Leave;
+            string s = Game.Run(Game.NewGame + Till3 + ToTown + Leave + Sleep + ToTown + Ask + "show\n" + Back + Sleep + ToTown + Ask + Back + Sleep
                 + ToTown + Ask + Z(2) + "wait 20\nshow\n" + Z(1) + "wait 1500\n" + Helpers);
             var shows = s.Split("----");
             Assert.Contains("うーん、今日はやめておきます。", shows[0]);
