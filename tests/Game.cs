@@ -31,6 +31,9 @@ namespace Tests
         /// <summary>Keys that start a new game and read the prologue and the first event.</summary>
         public static readonly string NewGame = "wait 5\n" + string.Concat(System.Linq.Enumerable.Repeat("Z\nwait 10\n", 20)) + "wait 50\n";
 
+        /// <summary>Runs the game and returns each screen that `show` printed.</summary>
+        public static string[] Screens(string keys, string folder = null) => Run(keys, folder).Split("----\n");
+
         public static string Run(string keys, string folder = null)
         {
             folder ??= NewFolder();

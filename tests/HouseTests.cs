@@ -11,17 +11,15 @@ namespace Tests
         // 次の日の朝まで, 休む, then close the rest message once the day has passed.
         const string RestToMorning = "UpArrow\nZ\nwait 3\nZ\nwait 3\nZ\nwait 3\nZ\nwait 40\nZ\nwait 30\n";
 
-        static string[] Screens(string output) => output.Split("----\n");
-
         [Fact]
         public void ShippedItemsArePaidAtTheNextDayChange()
         {
-            var s = Screens(Game.Run(Game.NewGame + ToTent +
+            var s = Game.Screens(Game.NewGame + ToTent +
                 "Z\nwait 3\nshow\nX\nwait 3\nshow\n" +                  // house menu, X leaves it
                 "Z\nwait 3\nZ\nwait 20\nshow\nZ\nwait 30\nshow\nZ\nwait 5\n" + // 出荷箱, する
                 RestToMorning + "show\n" +
                 "Space\nDownArrow\nDownArrow\nDownArrow\nDownArrow\nZ\nwait 3\nZ\nwait 30\nZ\nwait 30\nZ\nwait 30\n" + // save to slot 1
-                "Space\nDownArrow\nDownArrow\nDownArrow\nDownArrow\nZ\nwait 3\nshow\n"));          // its panel
+                "Space\nDownArrow\nDownArrow\nDownArrow\nDownArrow\nZ\nwait 3\nshow\n");          // its panel
             Assert.Equal(new[] { "出荷箱", "休息する", "持ち物整理" }, s[0].Split('\n').Where(l => l != "").ToArray());
             Assert.DoesNotContain("休息する", s[1]);
             Assert.Contains("出荷できる手持ちアイテムを全部出荷します", s[2]);
@@ -34,8 +32,8 @@ namespace Tests
         [Fact]
         public void RestUntilNoonMovesTheClock()
         {
-            var s = Screens(Game.Run(Game.NewGame + ToTent +
-                "Z\nwait 3\nDownArrow\nZ\nwait 3\nshow\nDownArrow\nZ\nwait 20\nshow\nZ\nwait 40\nshow\n"));
+            var s = Game.Screens(Game.NewGame + ToTent +
+                "Z\nwait 3\nDownArrow\nZ\nwait 3\nshow\nDownArrow\nZ\nwait 20\nshow\nZ\nwait 40\nshow\n");
             Assert.Contains("次の日の朝まで\n昼まで休む\n夕方まで休む\n夜まで休む", s[0]);
             Assert.Contains("昼まで休もうかしら", s[1]);
             Assert.Contains("少しお休み中", s[2]);
@@ -50,7 +48,7 @@ namespace Tests
             string days = string.Concat(Enumerable.Repeat(RestToMorning, 30));
             // 360 days in all; each season caption holds one round of keys, so a few spare rounds.
             string rest = string.Concat(Enumerable.Repeat(RestToMorning, 345));
-            var s = Screens(Game.Run(Game.NewGame + ToTent + ship + days + "show\n" + rest + "wait 600\nshow\n"));
+            var s = Game.Screens(Game.NewGame + ToTent + ship + days + "show\n" + rest + "wait 600\nshow\n");
             Assert.Contains("１年目 春", s[0]);
             Assert.Contains("ありがとう", s[1]);
         }

@@ -13,7 +13,7 @@ namespace Tests
         const string PickTwo = "Z\nwait 10\nZ\nwait 10\nZ\nwait 10\nRightArrow\nwait 3\n";
         const string Cook = "Z\nwait 10\nDownArrow\nwait 3\nZ\nwait 10\nZ\nwait 10\nZ\nwait 35\n";
 
-        static string[] Run(string keys) => Game.Run(Game.NewGame + keys).Split("----\n");
+        static string[] Run(string keys) => Game.Screens(Game.NewGame + keys);
 
         [Fact]
         public void ItemMenuListsKindsWithCountsAndEatsAConsumable()

@@ -18,8 +18,7 @@ namespace Tests
         [Fact]
         public void TalkPlaysTheScriptThenTheAffectionEventAndAGenericLine()
         {
-            string s = Game.Run(Game.NewGame + ToForest + "UpArrow 13\nRightArrow\n" + Talk + "LeftArrow\n" + Talk + Talk);
-            string[] p = s.Split("----\n");
+            string[] p = Game.Screens(Game.NewGame + ToForest + "UpArrow 13\nRightArrow\n" + Talk + "LeftArrow\n" + Talk + Talk);
             Assert.Contains("魔理沙", p[0]);
             Assert.Contains("……。", p[0]);
             Assert.Contains("森で会うなんて", p[1]);
@@ -35,9 +34,8 @@ namespace Tests
         [Fact]
         public void DoorLeadsIntoTheShopAndBackOntoItsMarker()
         {
-            string s = Game.Run(Game.NewGame + ToForest + "UpArrow 26\nwait 60\nshow\nSpace\nwait 30\nDownArrow\nZ\nwait 200\n"
+            string[] p = Game.Screens(Game.NewGame + ToForest + "UpArrow 26\nwait 60\nshow\nSpace\nwait 30\nDownArrow\nZ\nwait 200\n"
                 + "DownArrow 13\nwait 60\nLeftArrow\n" + Talk);
-            string[] p = s.Split("----\n");
             Assert.Contains("いらっしゃい", p[0]);
             Assert.Contains("森で会うなんて", p[1]);
         }
@@ -53,9 +51,8 @@ namespace Tests
         [Fact]
         public void WorldMapListsThePlacesAndMovesThere()
         {
-            string s = Game.Run(Game.NewGame + "Space\nwait 5\nZ\nwait 5\nshow\nDownArrow\nZ\nwait 40\n"
+            string[] p = Game.Screens(Game.NewGame + "Space\nwait 5\nZ\nwait 5\nshow\nDownArrow\nZ\nwait 40\n"
                 + "DownArrow 13\nwait 10\nshow\nZ\nwait 40\nSpace\nwait 5\nshow\n");
-            string[] p = s.Split("----\n");
             Assert.Contains("太陽の畑\n魔法の森", p[0]);
             Assert.Contains("太陽の畑\n魔法の森", p[1]);
             Assert.Contains("セーブ", p[2]);
@@ -64,9 +61,8 @@ namespace Tests
         [Fact]
         public void EventScriptChoosesSkipsGivesAnItemAndSetsAFlag()
         {
-            string s = Game.Run(Game.NewGame + ToForest + "UpArrow 26\nwait 60\nSpace\nwait 30\nshow\nZ\nwait 10\nSpace\nwait 100\n"
+            string[] p = Game.Screens(Game.NewGame + ToForest + "UpArrow 26\nwait 60\nSpace\nwait 30\nshow\nZ\nwait 10\nSpace\nwait 100\n"
                 + "UpArrow 26\n" + Talk + "Space\nwait 5\nZ\nwait 10\nshow\n");
-            string[] p = s.Split("----\n");
             Assert.Contains("話を聞く\n帰る", p[0]);
             Assert.Contains("この前の薬草は", p[1]);
             Assert.Contains("薬草\n薬草\n3", p[2]);
@@ -77,9 +73,8 @@ namespace Tests
         {
             // Day 2. 霊夢 at (5,2) has 日付 2 and 12:00-16:00; 魔理沙 walks from (5,3) to (5,2) at
             // 9:30-10:00, waits an hour and is back at 11:30.
-            string s = Game.Run(Game.NewGame + Rest(0) + ToForest + "RightArrow\n" + Talk + "UpArrow 13\nRightArrow\n" + Talk
+            string[] p = Game.Screens(Game.NewGame + Rest(0) + ToForest + "RightArrow\n" + Talk + "UpArrow 13\nRightArrow\n" + Talk
                 + "wait 3400\nDownArrow 13\nRightArrow\n" + Talk + "wait 1800\n" + Talk + "UpArrow 13\nRightArrow\n" + Talk);
-            string[] p = s.Split("----\n");
             Assert.DoesNotContain("霊夢", p[0]);
             Assert.Contains("魔理沙", p[1]);
             Assert.Contains("散歩の途中", p[2]);

@@ -13,9 +13,8 @@ namespace Tests
         public void KeyConfigAssignsTheKeyTheGameThenAnswersTo()
         {
             // キーコンフィグ → キーボード, row メニュー ← M; then M opens the menu and Space does not.
-            string screen = Game.Run(Game.NewGame + Menu(3) + "DownArrow\nDownArrow\nDownArrow\nRightArrow\nZ\nwait 3\n"
+            string[] shows = Game.Screens(Game.NewGame + Menu(3) + "DownArrow\nDownArrow\nDownArrow\nRightArrow\nZ\nwait 3\n"
                 + "UpArrow\nZ\nM\nshow\nX\nX\nX\nwait 5\nSpace\nwait 3\nshow\nM\nwait 3\nshow\n");
-            string[] shows = screen.Split("----\n");
             Assert.Contains("メニュー\nM\n", shows[0]);
             Assert.DoesNotContain("セーブ", shows[1]);
             Assert.Contains("セーブ", shows[2]);
@@ -36,9 +35,8 @@ namespace Tests
         public void SaveWritesTheSlotFileAndAUsedSlotAsksFirst()
         {
             string folder = Game.NewFolder();
-            string screen = Game.Run(Game.NewGame + Menu(4) + "show\nS\nwait 2\nshow\nA\nwait 2\nZ\nwait 60\nshow\nZ\nwait 5\n"
+            string[] shows = Game.Screens(Game.NewGame + Menu(4) + "show\nS\nwait 2\nshow\nA\nwait 2\nZ\nwait 60\nshow\nZ\nwait 5\n"
                 + Menu(4) + "Z\nwait 90\nshow\n", folder);
-            string[] shows = screen.Split("----\n");
             Assert.Contains("001 .----/--/-- --:--:--", shows[0]);
             Assert.Contains("011 .----/--/-- --:--:--", shows[1]);
             Assert.Contains("書き留めておいたわ。", shows[2]);
@@ -54,9 +52,8 @@ namespace Tests
             // Eat one of the two 薬草, let ten minutes pass, save.
             Game.Run(Game.NewGame + Menu(1) + "Z\nwait 3\nZ\nwait 3\nZ\nwait 60\nZ\nwait 10\nX\nwait 3\nX\nwait 3\n"
                 + "wait 160\n" + Menu(4) + SaveSlot1, folder);
-            string screen = Game.Run(Game.NewGame + Menu(5) + "DownArrow\nZ\nwait 90\nshow\nZ\nwait 5\n"
+            string[] shows = Game.Screens(Game.NewGame + Menu(5) + "DownArrow\nZ\nwait 90\nshow\nZ\nwait 5\n"
                 + "UpArrow\nZ\nwait 90\nshow\nZ\nwait 60\nshow\n" + Menu(1) + "show\n", folder);
-            string[] shows = screen.Split("----\n");
             Assert.Contains("２番には何も書かれていないわ。", shows[0]);
             Assert.Contains("１番の記録から始めるわ。いいかしら？", shows[1]);
             Assert.Contains("09時 10分", shows[2]);

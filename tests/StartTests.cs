@@ -4,19 +4,12 @@ namespace Tests
 {
     public class StartTests
     {
-        static string After(string screen, int shows) 
-        {
-            int at = 0;
-            for (int i = 0; i < shows; i++) at = screen.IndexOf("----", at) + 5;
-            return screen.Substring(at);
-        }
-
         [Fact]
         public void NewGamePlaysThePrologueThenShowsTheFieldHud()
         {
-            string screen = Game.Run("wait 5\nshow\n" + Game.NewGame + "show\n");
-            Assert.Contains("冬の畑", screen);
-            string hud = After(screen, 1);
+            string[] s = Game.Screens("wait 5\nshow\n" + Game.NewGame + "show\n");
+            Assert.Contains("冬の畑", s[0]);
+            string hud = s[1];
             Assert.Contains("１日目", hud);
             Assert.Contains("冬", hud);
             Assert.Contains("09時", hud);
@@ -27,9 +20,9 @@ namespace Tests
         public void ArrowsWalkTileByTileAndTheTentBlocksTheWay()
         {
             // The tent is three tiles up: walking on stops in front of it, and Z there opens the house menu.
-            string screen = Game.Run(Game.NewGame + "Z\nwait 5\nshow\nUpArrow 100\nZ\nwait 5\nshow\n");
-            Assert.DoesNotContain("休息する", After(screen, 0).Split("----")[0]);
-            Assert.Contains("休息する", After(screen, 1));
+            string[] s = Game.Screens(Game.NewGame + "Z\nwait 5\nshow\nUpArrow 100\nZ\nwait 5\nshow\n");
+            Assert.DoesNotContain("休息する", s[0]);
+            Assert.Contains("休息する", s[1]);
         }
 
         [Fact]
@@ -43,9 +36,9 @@ namespace Tests
         [Fact]
         public void TheClockMovesTenMinutesEvery150Frames()
         {
-            string screen = Game.Run(Game.NewGame + "show\nwait 300\nshow\n");
-            Assert.Contains("09時 00分", screen.Split("----")[0]);
-            Assert.Contains("09時 20分", After(screen, 1));
+            string[] s = Game.Screens(Game.NewGame + "show\nwait 300\nshow\n");
+            Assert.Contains("09時 00分", s[0]);
+            Assert.Contains("09時 20分", s[1]);
         }
 
         [Fact]
