@@ -50,6 +50,8 @@ namespace Host
 
             var camera = Make("Main Camera");
             camera.tag = "MainCamera";
+            // The scene's pose: tilted two down for one forward, as CameraScript.Start expects.
+            camera.transform.rotation = Quaternion.LookRotation(-(Vector3.up * 2) + Vector3.forward);
             camera.AddComponent<Camera>();
             camera.AddComponent<CameraScript>();
 

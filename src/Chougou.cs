@@ -339,6 +339,7 @@ public class Chougou
                         m_isCancel = true;
 
                         m_tMessage = null;
+                        MessageDisp.IsMessage = false;
                     }
                 }
             }

@@ -107,29 +107,27 @@ namespace Assets._PlayerScript
             //1日1出荷
             Global.GetInstance().m_Savedata.IsTodayShukkaDone = false;
 
-		    // TimeSpan.Hours is only the hours part, so a gap of a day or more loses whole days,
-		    // e.g. 30 hours reads as 6.
 		    var time_diff = (Global.GetInstance().m_Savedata.m_datetime - oldDateTime);
 		    int down_hirou = 0;
 		    // A full night restores stamina fully and halves fatigue by half the old stamina.
-		    if (time_diff.Hours >= 8)
+		    if (time_diff.TotalHours >= 8)
 		    {
 				down_hirou = MainPersonScript.Instance.GetPersonData().HP/2;
                 MainPersonScript.Instance.GetPersonData().UpHP(MainPersonScript.Instance.GetPersonData().MaxHp);
 			}
-		    else if (time_diff.Hours >= 7)
+		    else if (time_diff.TotalHours >= 7)
 		    {
 				// Fatigue drops by half the amount stamina would exceed its maximum, e.g. HP 90,
 				// max 100: (90+25-100)/2 = 7; a negative result raises fatigue.
 				down_hirou = (MainPersonScript.Instance.GetPersonData().HP + 25 - MainPersonScript.Instance.GetPersonData().MaxHp) / 2; 
                 MainPersonScript.Instance.GetPersonData().UpHP(25);
 			}
-			else if (time_diff.Hours >= 6)
+			else if (time_diff.TotalHours >= 6)
 			{
 				down_hirou = (MainPersonScript.Instance.GetPersonData().HP + 22 - MainPersonScript.Instance.GetPersonData().MaxHp) / 2;
 		        MainPersonScript.Instance.GetPersonData().UpHP(22);
 		    }
-		    else if (time_diff.Hours >= 5)
+		    else if (time_diff.TotalHours >= 5)
 			{
 				down_hirou = (MainPersonScript.Instance.GetPersonData().HP + 18 - MainPersonScript.Instance.GetPersonData().MaxHp) / 2; 
                 MainPersonScript.Instance.GetPersonData().UpHP(18);

@@ -42,6 +42,16 @@ namespace Tests
         }
 
         [Fact]
+        public void ARestBegunAt6RestoresLikeAFullNight()
+        {
+            // Up past 5:50, the day turns at once to 6:00; resting then until the next 6:00 is 24 hours.
+            var s = Game.Screens(Game.NewGame + "wait 18800\n" + ToTent + "UpArrow\nZ\nwait 3\nDownArrow\nwait 3\nshow\nZ\nwait 3\nZ\nwait 3\nZ\nwait 40\nZ\nwait 30\n" +
+                "Space\nwait 10\nDownArrow\nwait 3\nDownArrow\nwait 3\nZ\nwait 10\nshow\n");
+            Assert.Contains("休息する", s[0]);
+            Assert.Contains("体調\n良好", s[1]);
+        }
+
+        [Fact]
         public void SeasonsPassAndTheFourthYearEndsWithTheStaffRoll()
         {
             string ship = "Z\nwait 5\nZ\nwait 20\nZ\nwait 30\nZ\nwait 5\n";

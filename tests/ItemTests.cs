@@ -87,10 +87,13 @@ namespace Tests
         {
             string recipe = "Z\nwait 10\nDownArrow\nwait 3\nZ\nwait 10\nZ\nwait 10\nshow\n";
             var s = Run(Kitchen + PickTwo + Cook + string.Concat(System.Linq.Enumerable.Repeat("Z\nwait 60\n", 7)) + "X\nwait 10\n"
-                + recipe + "Z\nwait 10\nZ\nwait 60\nshow\nZ\nwait 60\nZ\nwait 60\nX\nwait 10\n" + recipe);
+                + recipe + "Z\nwait 10\nZ\nwait 60\nshow\nZ\nwait 60\nZ\nwait 60\nX\nwait 10\n" + recipe
+                + "X\nwait 5\nX\nwait 5\nX\nwait 5\nSpace\nwait 5\nshow\n");
             Assert.Contains("カブ\n薬草\n1/1\n1/3\n鍋\n持ってない\nカブのスープを作るわよ", s[0]);
             Assert.Matches("上手く出来たわ|失敗してしまった", s[1]);
             Assert.Contains("1/0\n1/2\n鍋\n持ってない\n材料が足りないようね", s[2]);
+            // Leaving with that message open frees the player at once: Space opens the menu.
+            Assert.Contains("ステータス", s[3]);
         }
     }
 }
