@@ -15,7 +15,8 @@ namespace Tests
         class Walk
         {
             double x = 784, z = 880;
-            readonly StringBuilder k = new StringBuilder(Game.NewGame);
+            // Waits at the entry while the 9:30 event (Event_63) plays and ends by itself.
+            readonly StringBuilder k = new StringBuilder(Game.NewGame + "wait 480\n");
 
             public Walk Keys(string keys) { k.Append(keys.Replace(", ", "\n")).Append('\n'); return this; }
 

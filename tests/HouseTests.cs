@@ -16,7 +16,7 @@ namespace Tests
         {
             var s = Game.Screens(Game.NewGame + ToTent +
                 "Z\nwait 3\nshow\nX\nwait 3\nshow\n" +                  // house menu, X leaves it
-                "Z\nwait 3\nZ\nwait 20\nshow\nZ\nwait 30\nshow\nZ\nwait 5\n" + // 出荷箱, する
+                "Z\nwait 3\nZ\nwait 20\nshow\nZ\nwait 30\nshow\nZ\nwait 35\n" + // 出荷箱, する
                 RestToMorning + "show\n" +
                 "Space\nDownArrow\nDownArrow\nDownArrow\nDownArrow\nZ\nwait 3\nZ\nwait 30\nZ\nwait 30\nZ\nwait 30\n" + // save to slot 1
                 "Space\nDownArrow\nDownArrow\nDownArrow\nDownArrow\nZ\nwait 3\nshow\n");          // its panel

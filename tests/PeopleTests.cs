@@ -71,16 +71,18 @@ namespace Tests
         [Fact]
         public void PeopleComeAndGoByDayHoursAndSchedule()
         {
-            // Day 2. 霊夢 at (5,2) has 日付 2 and 12:00-16:00; 魔理沙 walks from (5,3) to (5,2) at
-            // 9:30-10:00, waits an hour and is back at 11:30.
+            // Day 2. 霊夢 at (5,2) has 日付 2 and 12:00-15:50, so the 16:00 reading takes her away; 魔理沙
+            // walks from (5,3) to (5,2) at 9:30-10:00, waits an hour and is back at 11:30.
             string[] p = Game.Screens(Game.NewGame + Rest(0) + ToForest + "RightArrow\n" + Talk + "UpArrow 13\nRightArrow\n" + Talk
-                + "wait 3400\nDownArrow 13\nRightArrow\n" + Talk + "wait 1800\n" + Talk + "UpArrow 13\nRightArrow\n" + Talk);
+                + "wait 3400\nDownArrow 13\nRightArrow\n" + Talk + "wait 1800\n" + Talk + "UpArrow 13\nRightArrow\n" + Talk
+                + "wait 2950\nDownArrow 13\nRightArrow\n" + Talk);
             Assert.DoesNotContain("霊夢", p[0]);
             Assert.Contains("魔理沙", p[1]);
             Assert.Contains("散歩の途中", p[2]);
             Assert.Contains("霊夢", p[3]);
             Assert.Contains("魔理沙", p[4]);
             Assert.Contains("……。", p[4]);
+            Assert.DoesNotContain("霊夢", p[5]); // 16:20
         }
     }
 }

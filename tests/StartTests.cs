@@ -44,8 +44,8 @@ namespace Tests
         [Fact]
         public void StayingUpPast540EndsTheDayEvenWithManualMessages()
         {
-            // Options: message speed 手動; then the night passes in the field.
-            string screen = Game.Run(Game.NewGame + "Space\nwait 5\nDownArrow\nDownArrow\nDownArrow\nZ\nwait 5\nLeftArrow\nwait 5\nX\nwait 5\nX\nwait 5\nwait 19000\nshow\n");
+            // Options: message speed 手動; Z closes the 9:30 event's line; then the night passes in the field.
+            string screen = Game.Run(Game.NewGame + "Space\nwait 5\nDownArrow\nDownArrow\nDownArrow\nZ\nwait 5\nLeftArrow\nwait 5\nX\nwait 5\nX\nwait 5\nwait 600\nZ\nwait 10\nwait 18700\nshow\n");
             Assert.Contains("２日目", screen);
             Assert.Contains("06時", screen);
         }
