@@ -65,10 +65,7 @@ namespace Assets._PlayerScript
 			//工事が終わっていたら
 			if ( Global.GetInstance().m_Savedata.m_houseZouchikuLeftDays == 0 )
 			{
-				// Setting -1 marks the finished work as already announced, so later visits skip
-				// this branch and the "> 0" in-progress branch alike.
-				Global.GetInstance().m_Savedata.m_houseZouchikuLeftDays = -1;
-
+				// The 0 is left for the farm's event (60, 68 or 69), which applies the extension.
 				//工事が終わったことを教える
 				m_tMessage.SetScript( SerihuManager.GetShopSerihu( GetPlaceName(), "Message9" ), 0 );
 

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
 
 namespace Tests
@@ -88,6 +90,32 @@ namespace Tests
             Assert.Contains("はい、がんばりますね！", shows[1]);
             Assert.Contains("残り１日", shows[2]);
             Assert.Contains("水やり作業 ３マス", shows[2].Replace("\n", " "));
+        }
+
+        [Fact]
+        public void ExtensionFinishedWhileAwayIsBuiltWhenTheCarpenterIsVisitedFirst()
+        {
+            // A day-1 save given the 10000 yen and the affection 20 that days of play would bring.
+            string folder = Game.NewFolder();
+            Game.Run(Game.NewGame + "Space\nwait 5\n" + string.Concat(Enumerable.Repeat("DownArrow\n", 4)) + "Z\nwait 3\nZ\nwait 60\nZ\nwait 5\n", folder);
+            string path = Path.Combine(folder, "savedata/data_1.dat");
+#pragma warning disable SYSLIB0011
+            var bf = new BinaryFormatter();
+            object data;
+            using (var fs = File.OpenRead(path)) data = bf.Deserialize(fs); // SaveData, internal to the game
+            data.GetType().GetProperty("Money").SetValue(data, 10000);
+            data.GetType().GetMethod("AddKoukando").Invoke(data, new object[] { "ヤマメ", 20 });
+            using (var fs = File.Create(path)) bf.Serialize(fs, data);
+#pragma warning restore SYSLIB0011
+            // Load; order the 小屋 (3 days); on the farm wait out the 9:30 event, two nights in the tent, the third
+            // asleep in 商店街; ヤマメ first (X leaves her), then the farm and the tent.
+            string[] s = Game.Screens(Game.NewGame + "Space\nwait 5\n" + string.Concat(Enumerable.Repeat("DownArrow\n", 5)) + "Z\nwait 3\nZ\nwait 3\nZ\nwait 60\n"
+                + ToTown + Sign(3) + Z(1) + "DownArrow\nZ\nwait 30\nshow\nZ\nwait 30\n" + Z(1) + ToFarm(3) + "wait 150\n" + Sleep + Sleep
+                + ToTown + "wait 22000\n" + Sign(3) + "show\n" + Z(1) + "X\nwait 20\n" + Z(1) + ToFarm(3) + "show\n" + Z(2) + "UpArrow 30\nZ\nwait 10\nshow\n", folder);
+            Assert.Contains("改築するよ。", s[0]);
+            Assert.Contains("改築は終わってるよ。", s[1]);
+            Assert.Contains("小屋ができたよ。", s[2]);
+            Assert.Contains("お料理作る", s[3]);
         }
 
         [Fact]
