@@ -108,7 +108,7 @@ namespace Assets._PlayerScript
 					// every picked tile.
 					if(m.GetMasName() == "耕地")
 					{
-						Map.GetInstance().SetMasDataAndImage(m.m_x, m.m_y, "耕地", "水あげ", 0.1f, "太陽の畑", true);
+						m.SetNewData("耕地", "水あげ", 0.1f, "太陽の畑", true, false);
 					}
 				});
 				m_thistimeWorkMasList.AddRange(workMasList);
@@ -448,27 +448,27 @@ namespace Assets._PlayerScript
 
 			NGUI2D.DrawUILabel(key + "_2",rect_label,m_sName,22,Color.black,UIWidget.Pivot.TopLeft);
 			rect_label.y += 30.0f;
-			NGUI2D.DrawUILabel(key + "_11",rect_label,"今日の成果");
+			NGUI2D.DrawUILabel(key + "_11",rect_label,"今日の成果",22,Color.black,UIWidget.Pivot.TopLeft);
 			NGUI2D.DrawUILabel(key + "_12",rect_label,CommonFunctions.ReplaceZenkakuNum2(GetPersonData().DaySagyouNum.ToString()) + "マス",22,Color.black,UIWidget.Pivot.TopRight);
 			rect_label.y += 40.0f;
-			NGUI2D.DrawUILabel(key + "_13",rect_label,"いままでの成果");
+			NGUI2D.DrawUILabel(key + "_13",rect_label,"いままでの成果",22,Color.black,UIWidget.Pivot.TopLeft);
 			rect_label.y += 30.0f;
-			NGUI2D.DrawUILabel(key + "_14",rect_label,"水やり");
+			NGUI2D.DrawUILabel(key + "_14",rect_label,"水やり",22,Color.black,UIWidget.Pivot.TopLeft);
 			NGUI2D.DrawUILabel(key + "_15",rect_label,CommonFunctions.ReplaceZenkakuNum2(GetPersonData().MizuyariNum.ToString()) + "マス",22,Color.black,UIWidget.Pivot.TopRight);
 			rect_label.y += 30.0f;
-			NGUI2D.DrawUILabel(key + "_16",rect_label,"収穫");
+			NGUI2D.DrawUILabel(key + "_16",rect_label,"収穫",22,Color.black,UIWidget.Pivot.TopLeft);
 			NGUI2D.DrawUILabel(key + "_17",rect_label,CommonFunctions.ReplaceZenkakuNum2(GetPersonData().ShuukakuNum.ToString()) + "マス",22,Color.black,UIWidget.Pivot.TopRight);
 			rect_label.y += 30.0f;
-			NGUI2D.DrawUILabel(key + "_18",rect_label,"採掘");
+			NGUI2D.DrawUILabel(key + "_18",rect_label,"採掘",22,Color.black,UIWidget.Pivot.TopLeft);
 			NGUI2D.DrawUILabel(key + "_19",rect_label,CommonFunctions.ReplaceZenkakuNum2(GetPersonData().SeichiNum.ToString()) + "マス",22,Color.black,UIWidget.Pivot.TopRight);
 			rect_label.y += 30.0f;
-			NGUI2D.DrawUILabel(key + "_20",rect_label,"アイテム取得");
+			NGUI2D.DrawUILabel(key + "_20",rect_label,"アイテム取得",22,Color.black,UIWidget.Pivot.TopLeft);
 			NGUI2D.DrawUILabel(key + "_21",rect_label,CommonFunctions.ReplaceZenkakuNum2(GetPersonData().GetItemList.Sum(k => k.Value).ToString()) + "マス",22,Color.black,UIWidget.Pivot.TopRight);
 			rect_label.y += 40.0f;
-			NGUI2D.DrawUILabel(key + "_4",rect_label,"作業累計");
+			NGUI2D.DrawUILabel(key + "_4",rect_label,"作業累計",22,Color.black,UIWidget.Pivot.TopLeft);
 			NGUI2D.DrawUILabel(key + "_5",rect_label,CommonFunctions.ReplaceZenkakuNum2(GetPersonData().TotalNum.ToString()) + "マス",22,Color.black,UIWidget.Pivot.TopRight);
 			rect_label.y += 30.0f;
-			NGUI2D.DrawUILabel(key + "_22",rect_label,"１日平均");
+			NGUI2D.DrawUILabel(key + "_22",rect_label,"１日平均",22,Color.black,UIWidget.Pivot.TopLeft);
 			string s = "--";
 			// Shows "--" until at least one help day is counted. Otherwise the total is rounded to
 			// whole tiles, for example 130 over 3 days gives 43.

@@ -69,8 +69,12 @@ namespace Tests
         [Fact]
         public void HelpWithoutAPlaceMinesTheFarm()
         {
-            string s = Game.Run(Game.NewGame + ToTown + "RightArrow 39\nDownArrow\nZ\nwait 30\nZ\nwait 20\nwait 2200\n" + Helpers);
-            Assert.Contains("太陽の畑へ採掘に ０マス ０マス １０マス", s.Replace("\n", " "));
+            // Talked to twice, ルナチャイルド takes the work once: ten tiles at 12:00, not twenty.
+            const string Talk = "Z\nwait 30\nZ\nwait 20\n";
+            string s = Game.Run(Game.NewGame + ToTown + "RightArrow 39\nDownArrow\n" + Talk + Talk.Replace("wait 30\n", "wait 30\nshow\n") + "wait 2200\n" + Helpers);
+            Assert.Contains("岩の片付けなら、もう引き受けてるわよ。", s);
+            Assert.Contains("今日の成果 １０マス 太陽の畑へ採掘に", s.Replace("\n", " "));
+            Assert.Contains("採掘 １０マス", s.Replace("\n", " "));
             Assert.Contains("アイテム取得", s);
             Assert.Contains("１日平均", s);
         }
@@ -89,7 +93,7 @@ namespace Tests
             Assert.Contains("うーん、今日はやめておきます。", shows[0]);
             Assert.Contains("はい、がんばりますね！", shows[1]);
             Assert.Contains("残り１日", shows[2]);
-            Assert.Contains("水やり作業 ３マス", shows[2].Replace("\n", " "));
+            Assert.Contains("今日の成果 ３マス 水やり作業", shows[2].Replace("\n", " "));
         }
 
         [Fact]
@@ -116,6 +120,21 @@ namespace Tests
             Assert.Contains("改築は終わってるよ。", s[1]);
             Assert.Contains("小屋ができたよ。", s[2]);
             Assert.Contains("お料理作る", s[3]);
+        }
+
+        [Fact]
+        public void HiredWaterHelperWatersTheFarmWhileThePlayerIsInTown()
+        {
+            // As above, with カブ sown on the three tiles on day 3 and no watering by hand; hired on day 4, the
+            // player stays in 商店街 past 16:00, then sleeps in the tent (after the farm's day-2 event), and on
+            // day 5 all three are ripe.
+            const string Ask = "LeftArrow 39\nDownArrow\nZ\nwait 30\nZ\nwait 20\nZ\nwait 40\n";
+            const string Leave = "DownArrow 60\nwait 20\nZ\nwait 40\n", Back = "Z\nwait 20\nRightArrow 40\n" + Leave;
+            string sow3 = "S\n" + Till3 + "UpArrow 77\n";
+            string s = Game.Run(Game.NewGame + Till3 + ToTown + Leave + Sleep + ToTown + Ask + Back + Sleep + ToTown + Ask + Back + sow3 + Sleep
+                + ToTown + Ask + Z(3) + "wait 9000\nRightArrow 40\n" + Leave + "wait 150\n" + Sleep + "DownArrow 26\n" + Till3
+                + "Space\nwait 2\nDownArrow\nDownArrow\nZ\nwait 3\nshow\n");
+            Assert.Contains("今までの収穫量\n３", s);
         }
 
         [Fact]
