@@ -18,6 +18,9 @@ namespace Tests
         // Tills (20,20), (20,19), (20,18), free in the fixed seed's layout; the walks there and back are on grass.
         const string Till3 = "LeftArrow 52\nDownArrow 77\nZ\nwait 40\nDownArrow 13\nZ\nwait 40\nDownArrow 13\nZ\nwait 40\nUpArrow 26\nRightArrow 52\n";
         const string Helpers = "Space\nwait 10\nDownArrow\nDownArrow\nZ\nwait 10\nshow\n";
+        // Asks 大妖精 (left of the arrival) to help; leaves 商店街 for the farm, from the arrival or back from 大妖精.
+        const string Ask = "LeftArrow 39\nDownArrow\nZ\nwait 30\nZ\nwait 20\nZ\nwait 40\n";
+        const string Leave = "DownArrow 60\nwait 20\nZ\nwait 40\n", Back = "Z\nwait 20\nRightArrow 40\n" + Leave;
 
         static string Sign(int dx) =>
             string.Concat(Enumerable.Repeat(dx < 0 ? "LeftArrow 13\n" : "RightArrow 13\n", Math.Abs(dx))) + "UpArrow 40\nZ\nwait 30\n";
@@ -85,8 +88,6 @@ namespace Tests
             // With the fixed seed (each day's first town visit draws the people's facings, the talk
             // and the roll draw too) a day-1 visit without a talk makes the roll fail on days 2 and 3
             // and succeed on day 4.
-            const string Ask = "LeftArrow 39\nDownArrow\nZ\nwait 30\nZ\nwait 20\nZ\nwait 40\n";
-            const string Leave = "DownArrow 60\nwait 20\nZ\nwait 40\n", Back = "Z\nwait 20\nRightArrow 40\n" + Leave;
             string s = Game.Run(Game.NewGame + Till3 + ToTown + Leave + Sleep + ToTown + Ask + "show\n" + Back + Sleep + ToTown + Ask + Back + Sleep
                 + ToTown + Ask + Z(2) + "wait 20\nshow\n" + Z(1) + "wait 1500\n" + Helpers);
             var shows = s.Split("----");
@@ -125,11 +126,9 @@ namespace Tests
         [Fact]
         public void HiredWaterHelperWatersTheFarmWhileThePlayerIsInTown()
         {
-            // As above, with カブ sown on the three tiles on day 3 and no watering by hand; hired on day 4, the
-            // player stays in 商店街 past 16:00, then sleeps in the tent (after the farm's day-2 event), and on
-            // day 5 all three are ripe.
-            const string Ask = "LeftArrow 39\nDownArrow\nZ\nwait 30\nZ\nwait 20\nZ\nwait 40\n";
-            const string Leave = "DownArrow 60\nwait 20\nZ\nwait 40\n", Back = "Z\nwait 20\nRightArrow 40\n" + Leave;
+            // The recruit days of FairyRefusesTwice…, with カブ sown on the three tiles on day 3 and no
+            // watering by hand; hired on day 4, the player stays in 商店街 past 16:00, then sleeps in the
+            // tent (after the farm's day-2 event), and on day 5 all three are ripe.
             string sow3 = "S\n" + Till3 + "UpArrow 77\n";
             string s = Game.Run(Game.NewGame + Till3 + ToTown + Leave + Sleep + ToTown + Ask + Back + Sleep + ToTown + Ask + Back + sow3 + Sleep
                 + ToTown + Ask + Z(3) + "wait 9000\nRightArrow 40\n" + Leave + "wait 150\n" + Sleep + "DownArrow 26\n" + Till3
