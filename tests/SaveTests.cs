@@ -6,8 +6,8 @@ namespace Tests
     public class SaveTests
     {
         // Opens the menu (場所移動 アイテム ステータス オプション セーブ ロード) on row n.
-        static string Menu(int n) => "Space\nwait 5\n" + new string('x', n).Replace("x", "DownArrow\n") + "Z\nwait 3\n";
-        const string SaveSlot1 = "Z\nwait 60\nZ\nwait 5\n";
+        internal static string Menu(int n) => "Space\nwait 5\n" + new string('x', n).Replace("x", "DownArrow\n") + "Z\nwait 3\n";
+        internal const string SaveSlot1 = "Z\nwait 60\nZ\nwait 5\n";
 
         [Fact]
         public void KeyConfigAssignsTheKeyTheGameThenAnswersTo()

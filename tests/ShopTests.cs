@@ -102,7 +102,7 @@ namespace Tests
         {
             // A day-1 save given the 10000 yen and the affection 20 that days of play would bring.
             string folder = Game.NewFolder();
-            Game.Run(Game.NewGame + "Space\nwait 5\n" + string.Concat(Enumerable.Repeat("DownArrow\n", 4)) + "Z\nwait 3\nZ\nwait 60\nZ\nwait 5\n", folder);
+            Game.Run(Game.NewGame + SaveTests.Menu(4) + SaveTests.SaveSlot1, folder);
             string path = Path.Combine(folder, "savedata/data_1.dat");
 #pragma warning disable SYSLIB0011
             var bf = new BinaryFormatter();
@@ -114,7 +114,7 @@ namespace Tests
 #pragma warning restore SYSLIB0011
             // Load; order the 小屋 (3 days); on the farm wait out the 9:30 event, two nights in the tent, the third
             // asleep in 商店街; ヤマメ first (X leaves her), then the farm and the tent.
-            string[] s = Game.Screens(Game.NewGame + "Space\nwait 5\n" + string.Concat(Enumerable.Repeat("DownArrow\n", 5)) + "Z\nwait 3\nZ\nwait 3\nZ\nwait 60\n"
+            string[] s = Game.Screens(Game.NewGame + SaveTests.Menu(5) + "Z\nwait 3\nZ\nwait 60\n"
                 + ToTown + Sign(3) + Z(1) + "DownArrow\nZ\nwait 30\nshow\nZ\nwait 30\n" + Z(1) + ToFarm(3) + "wait 150\n" + Sleep + Sleep
                 + ToTown + "wait 22000\n" + Sign(3) + "show\n" + Z(1) + "X\nwait 20\n" + Z(1) + ToFarm(3) + "show\n" + Z(2) + "UpArrow 30\nZ\nwait 10\nshow\n", folder);
             Assert.Contains("改築するよ。", s[0]);
@@ -132,8 +132,8 @@ namespace Tests
             string sow3 = "S\n" + Till3 + "UpArrow 77\n";
             string s = Game.Run(Game.NewGame + Till3 + ToTown + Leave + Sleep + ToTown + Ask + Back + Sleep + ToTown + Ask + Back + sow3 + Sleep
                 + ToTown + Ask + Z(3) + "wait 9000\nRightArrow 40\n" + Leave + "wait 150\n" + Sleep + "DownArrow 26\n" + Till3
-                + "Space\nwait 2\nDownArrow\nDownArrow\nZ\nwait 3\nshow\n");
-            Assert.Contains("今までの収穫量\n３", s);
+                + Helpers);
+            Assert.Contains("今までの収穫量\n３", s); // the status screen, with no helper left
         }
 
         [Fact]
