@@ -284,8 +284,7 @@ namespace Assets._PlayerScript
 			case 62:
 				return (sPlace =="太陽の畑" && IsEvent(60) && IsDatePassed(60, 1) && IsBetweenTime(10, 16));
 			case 63:
-				// Checks the hour and the minute separately, so for example 10:15 does not match.
-				return (sPlace =="太陽の畑" && Global.GetInstance().m_Savedata.m_datetime.Hour >= 9 && Global.GetInstance().m_Savedata.m_datetime.Minute >= 30);
+				return (sPlace =="太陽の畑" && Global.GetInstance().m_Savedata.m_datetime.TimeOfDay >= new TimeSpan(9, 30, 0));
 			case 64:
 				return (sPlace =="太陽の畑" && IsBetweenTime(16,18) && sTalkPerson =="藍");
 			case 65:

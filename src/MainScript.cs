@@ -57,6 +57,7 @@ public class MainScript : MonoBehaviour
                 } 
 				else if(File.Exists(Global.DebugDataPath + "Scripts/" + sDebugEvent + ".txt"))
 				{
+					EndEstate = Global.GetInstance().m_Savedata.m_eState;
                     m_tMessageScript = new MessageDisp(sDebugEvent, true, false);
                     Global.GetInstance().m_Savedata.m_eState = E_STATE.m_eScript;
                 }
@@ -513,13 +514,13 @@ public class MainScript : MonoBehaviour
     Color m_DayLightColorTarget;
 
     /// <summary>
-    /// The color difference is compared against 10, but channel values lie in 0..1, so this branch
-    /// snaps to the target whenever the difference stays under 10.
+    /// Snaps to the target once every channel is within 10/255 of it; else fades by 1/100 of the
+    /// difference.
     /// </summary>
     void MoveDaylightColor()
     {
         Color color = m_DayLightColorTarget - DayLight.color;
-        if (color.maxColorComponent < 10f)
+        if (color.maxColorComponent < 10f / 255f && (DayLight.color - m_DayLightColorTarget).maxColorComponent < 10f / 255f)
         {
             DayLight.color = m_DayLightColorTarget;
         }

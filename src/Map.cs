@@ -692,7 +692,7 @@ namespace Assets._PlayerScript
             // The queue ran out without meeting the target. The first retry ignores IsMovable but
             // still needs IsFeasible. The second failure only logs and leaves the explored tiles
             // in routeList rather than a path, so later timing and stepping run over that list.
-            if (n >= routeList.Count)
+            if (tempMove.m_mas != target)
             {
                 if (!isIgnoreObj)
                 {
@@ -728,10 +728,8 @@ namespace Assets._PlayerScript
             // Arrival time per tile is the leg's duration split over the steps of the path, where
             // the step count is Count - 1 because the first entry is the start tile itself.
             // Example: a 60 minute leg over 13 entries gives 3,600,000 / 12 = 300,000 ms per tile.
-            // When start equals target the list holds one entry and the divisor is zero, which
-            // gives an infinite or NaN per-tile time in double arithmetic rather than an
-            // exception.
-            double dw = (t.TotalMilliseconds / (routeList.Count - 1));
+            // When start equals target the list holds one entry and the leg counts as one step.
+            double dw = (t.TotalMilliseconds / Math.Max(routeList.Count - 1, 1));
 
             // calculate speed per frame
             double speedTime = dw / Global.MillisecondsPerFrame;

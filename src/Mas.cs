@@ -20,7 +20,7 @@ namespace Assets._PlayerScript
         protected string m_sMasOriginalBase;
         protected string m_sMasOriginalBaseEvent;
         protected string m_sMasNameBase;
-        protected string m_sMasNameEvent;
+        protected string m_sMasNameEvent = "";
         /// <summary>
         /// 作物ベース
         /// </summary>
@@ -543,9 +543,9 @@ namespace Assets._PlayerScript
             // 成長期間
             m_dwRestDays = SakumotsuMaster.Instance.GetDays(m_sSakumotuBase, m_sSakumotuJoutaiName);
             // A stage lasting zero days is passed straight through by calling again, so a run of
-            // zero-day stages is skipped in one call. The call goes through the root path again,
-            // so the children advance with it.
-            if (m_dwRestDays == 0)
+            // zero-day stages is skipped in one call. Only the root calls again, and its call
+            // takes the children with it.
+            if (m_dwRestDays == 0 && m_parentMas == null)
             {
                 // 成長期間0日なら1度だけ回す
                 SetNextSakumotsu(m_sSakumotuBase, yplus, isReplaceSakumotu, false);
@@ -776,7 +776,7 @@ namespace Assets._PlayerScript
             // A child passes the hit to its parent, because durability is kept only on the root.
             if (m_parentMas != null)
             {
-                m_parentMas.TaikyuuDown(skill);
+                sKoujiItem = m_parentMas.TaikyuuDown(skill);
             }
             else
             {
@@ -871,8 +871,8 @@ namespace Assets._PlayerScript
                     if (m == this)
                     {
                         // 開発だった場合は画像描画位置を調整
-                        m.SetImagePosition(NaturalPos.x + ((startOffsetX + offsetX) / 2f) * Map.GetInstance().MaxMasX
-                            , NaturalPos.z + ((startOffsetY + offsetY) / 2f) * Map.GetInstance().MaxMasY);
+                        m.SetImagePosition(NaturalPos.x + ((startOffsetX + offsetX) / 2f) * Map.GetInstance().MasSize
+                            , NaturalPos.z + ((startOffsetY + offsetY) / 2f) * Map.GetInstance().MasSize);
                     }
                     return;
                 });

@@ -33,12 +33,13 @@ namespace Tests
         public void RestUntilNoonMovesTheClock()
         {
             var s = Game.Screens(Game.NewGame + ToTent +
-                "Z\nwait 3\nDownArrow\nZ\nwait 3\nshow\nDownArrow\nZ\nwait 20\nshow\nZ\nwait 40\nshow\n");
+                "Z\nwait 3\nDownArrow\nZ\nwait 3\nshow\nDownArrow\nZ\nwait 20\nshow\nZ\nwait 40\nshow\nZ\nwait 30\nshow\n");
             Assert.Contains("次の日の朝まで\n昼まで休む\n夕方まで休む\n夜まで休む", s[0]);
             Assert.Contains("昼まで休もうかしら", s[1]);
             Assert.Contains("少しお休み中", s[2]);
             Assert.Contains("１日目", s[2]);
             Assert.Contains("12時 00分", s[2]);
+            Assert.Contains("今日もいい天気ね。", s[3]); // Event_63 plays at any farm time from 9:30 on, 12:00 too
         }
 
         [Fact]

@@ -43,7 +43,8 @@ namespace Tests
         [Fact]
         public void DoorRefusesAfterItsHoursWithItsMessage()
         {
-            string s = Game.Run(Game.NewGame + Rest(3) + ToForest + "show\nUpArrow 26\nwait 30\nshow\n");
+            // Z closes the farm's 9:30 event, which plays after the rest.
+            string s = Game.Run(Game.NewGame + Rest(3) + "Z\nwait 30\n" + ToForest + "show\nUpArrow 26\nwait 30\nshow\n");
             Assert.Contains("19時", s);
             Assert.Contains("お店は閉まっているわ。", s);
         }
