@@ -25,8 +25,8 @@ namespace Assets._PlayerScript
 		private GameObject m_parent;
 
 		/// <summary>
-		/// Loop points stay at -1 until SetLoopPoint runs; with -1 as the end, any play time is
-		/// past the end and UpdateLoopCheck keeps seeking to the start value.
+		/// Loop points stay at -1 until SetLoopPoint runs; an end of -1 (a track not in the loop
+		/// tables) means no loop point, and UpdateLoopCheck leaves the track alone.
 		/// </summary>
 		private float m_dwLoopEndPoint = -1;
 		private float m_dwLoopStartPoint = -1;
@@ -103,9 +103,9 @@ namespace Assets._PlayerScript
 			{
 				var txtASet=(TextAsset)Resources.Load("se");
 				var x = txtASet.ToString();
-				// Only CRLF line breaks are split on, so a list saved with bare LF line endings
-				// would come through as one long name.
-				List<string> tmpList=x.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries).ToList();
+				// CRLF and bare LF line breaks are both split on, since the debug path writes the
+				// list with the system's own line ending.
+				List<string> tmpList=x.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries).ToList();
 				
 				foreach (string STR in tmpList)
 				{
@@ -373,7 +373,7 @@ namespace Assets._PlayerScript
 			if (audioPlaying != null)
 			{
 				// Must be called every frame to loop between the set points.
-				if (audioPlaying.time >= m_dwLoopEndPoint)
+				if (m_dwLoopEndPoint >= 0 && audioPlaying.time >= m_dwLoopEndPoint)
 				{
 					audioPlaying.time = m_dwLoopStartPoint;
 				}
@@ -393,8 +393,8 @@ namespace Assets._PlayerScript
 				}
 				else
 				{
-					// A clip that cannot be loaded is not cached, and the previous clip stays
-					// assigned but is still replayed under the new name.
+					// A clip that cannot be loaded is not cached; the source is left with no clip, so
+					// the previous track does not play on under the new name.
 					AudioClip clip = (AudioClip)Resources.Load("BGM/" + resourceName);
 					if (clip != null)
 					{
@@ -403,15 +403,17 @@ namespace Assets._PlayerScript
 						audioPlaying.clip = m_vtAllAudioSource[resourceName];
 						
 					}
+					else
+					{
+						audioPlaying.clip = null;
+					}
 					
 				}
 				
 				SetLoopPoint(resourceName);
 				audioPlaying.Play((ulong)Math.Round(chien * 44100f));
 			}
-			// Runs even when audioPlaying is null, which throws here when no object was created
-			// first.
-			if (!audioPlaying.isPlaying)
+			if (audioPlaying != null && !audioPlaying.isPlaying)
 			{
 				SetLoopPoint(resourceName);
 				audioPlaying.Play((ulong)Math.Round(chien * 44100f));

@@ -329,7 +329,7 @@ namespace Assets._PlayerScript
             {
                 Global.GetInstance().AudioSound.PlayAsSE("決定");
                 // Since ItemCnt is clamped, this is false only when the list is empty.
-                if (m_tCommandList.Count > ItemCnt)
+                if (m_tCommandList.Count > ItemCnt && ItemCnt >= 0)
                 {
                     return 1;
                 }

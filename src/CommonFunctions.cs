@@ -891,7 +891,7 @@ namespace Assets._PlayerScript
 
         public void SetXCount(int xcnt)
         {
-            m_xcnt = 1;
+            m_xcnt = xcnt;
             MakeCommandBox();
         }
 
@@ -910,7 +910,7 @@ namespace Assets._PlayerScript
             }
             else
             {
-                m_tCommandBox.SetKey(m_sKey);
+                m_tCommandBox.SetKey(m_sKey + "コマンド");
             }
         }
 

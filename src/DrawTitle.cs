@@ -64,9 +64,8 @@ namespace Assets._PlayerScript
             this.m_dwCnt = 0;
             // Lengthens the display by 20 percent, e.g. 100 becomes 120.
             m_dwNum = (int)(m_dwNum * 1.2f);
-            // Any value up to int.MaxValue/2 becomes 360 here, so the 20 percent result is almost
-            // always replaced.
-            if (m_dwNum <= int.MaxValue / 2)
+            // Only a value past int.MaxValue/2 is replaced by 360.
+            if (m_dwNum > int.MaxValue / 2)
             {
                 m_dwNum = 360;
             }

@@ -46,7 +46,8 @@ namespace Assets._PlayerScript
 		List<Mas> m_masList;
 		/// <summary>
 		/// This list is static, so it is shared by every hint. Destroying the squares at the end of
-		/// one hint destroys the squares created by all hints.
+		/// one hint destroys the squares created by all hints, including those of a hint that
+		/// SetHintMas replaced; the list is then emptied.
 		/// </summary>
 		static List<GameObject> m_masObjList = new List<GameObject> ();
 		public HintMessageMas(List<Mas> masList, string message) : base(message)
@@ -75,6 +76,7 @@ namespace Assets._PlayerScript
 			m_masObjList.ForEach (g => {
 				UnityEngine.Object.Destroy(g);
 			});
+			m_masObjList.Clear ();
 			// This clears the list the caller passed in, because it is the same reference.
 			this.m_masList.Clear ();
 		}

@@ -468,7 +468,7 @@ namespace Assets._PlayerScript
             }
             else if (m_eState == ScriptState.E_SCRIPT_STOP)
             {
-                if (InputKey.IsButton0Down || m_isSkip || m_isAllSkip || this.dwTime >= this.dwMaxTime)
+                if (InputKey.IsButton0Down || m_isSkip || m_isAllSkip || (this.dwMaxTime > 0 && this.dwTime >= this.dwMaxTime))
                 {
                     this.dwTime = 0;
                     m_eState = ScriptState.E_SCRIPT_NORMAL;
@@ -840,9 +840,11 @@ namespace Assets._PlayerScript
                 string sTemp2 = Global.GetInstance().ReadResource(tempScript);
                 tempDisp.SetScript(sTemp2, 0);
                 var tempMessage = new List<string>();
-                // The included file's lines replace the RED command line in place. The caller then
-                // advances Line by one from the command's index.
+                // The included file's lines replace the RED command line in place. As with TALK, a
+                // dummy comment line takes the command's slot, so the caller's Line++ lands on the
+                // first included line.
                 tempMessage.AddRange(m_vtMessage.GetRange(0,Line));
+                tempMessage.Add(";;dummy");
                 tempMessage.AddRange(tempDisp.m_vtMessage);
                 tempMessage.AddRange(m_vtMessage.GetRange(Line+1, m_vtMessage.Count - (Line+1)));
                 m_vtMessage.Clear();
@@ -1563,7 +1565,7 @@ namespace Assets._PlayerScript
             {
                 CommonFunctions.NumUpF(ref this.m_dwDrawRightCnt, -1.0f, 0f, 25f);
             }
-            this.DrawPerson(true, m_pRight, TatiePlace.RIGHT, isForcus, this.m_dwDrawRightCnt, m_slistRightSabun, m_isRightReverse,m_vtDrawPersonLayer[0]);
+            this.DrawPerson(true, m_pRight, TatiePlace.RIGHT, isForcus, this.m_dwDrawRightCnt, m_slistRightSabun, m_isRightReverse,m_vtDrawPersonLayer[2]);
         }
 
         private void DrawCenterPerson(bool isForcus)
@@ -1590,7 +1592,7 @@ namespace Assets._PlayerScript
             {
                 CommonFunctions.NumUpF(ref this.m_dwDrawLeftCnt, -1.0f, 0f, 25f);
             }
-            this.DrawPerson(true, m_pLeft, TatiePlace.LEFT, isForcus, this.m_dwDrawLeftCnt, m_slistLeftSabun,m_isLeftReverse,m_vtDrawPersonLayer[2]);
+            this.DrawPerson(true, m_pLeft, TatiePlace.LEFT, isForcus, this.m_dwDrawLeftCnt, m_slistLeftSabun,m_isLeftReverse,m_vtDrawPersonLayer[0]);
         }
 
         protected void SetPerson(PersonData p, TatiePlace ePlace)

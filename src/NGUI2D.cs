@@ -230,9 +230,10 @@ namespace Assets._PlayerScript
             }
 
 
-            // Read z before the label is moved so that SetPosition keeps the current depth
-            // position. For a new child this is the z it was created with.
-            var zPosiSave = guiTextLabel.transform.position.z;
+            // Read the local z before the label is moved so that SetPosition, which sets the local
+            // position, keeps the current depth position. For a new child this is the z it was
+            // created with.
+            var zPosiSave = guiTextLabel.transform.localPosition.z;
 
 
             guiTextLabel.ambigiousFont = m_font1;
@@ -507,10 +508,22 @@ namespace Assets._PlayerScript
                 {
                     m_vtMyFrameErase.Add(sKey, m_vtUITexture[sKey]);
                 }
+
+                // A reused key may ask for another image, so the sprite and its atlas follow sName.
+                if (teky.spriteName != sName)
+                {
+                    var atlas = GetTargetAtlas(sName, aList, true);
+                    if (atlas == null)
+                    {
+                        atlas = atlasNoramlList.First();
+                    }
+                    teky.atlas = atlas;
+                    teky.spriteName = sName;
+                }
             }
             else
             {
-                if (m_vtUITexture.ContainsKey(sKey))//sKeyが袋にあるか（あれば親ノードが異なる）
+                if (m_vtUITexture.ContainsKey(sKey) && m_vtUITexture[sKey].parent != null)//sKeyが袋にあるか（あれば親ノードが異なる）
                 {
                     Debug.Log(m_vtUITexture[sKey].parent.name + ":" + rootPanelList[panelNum].name);
                 }
@@ -549,19 +562,22 @@ namespace Assets._PlayerScript
             // A negative width mirrors the sprite. The rect is shifted left so it covers the same
             // area, and the sprite is turned 180° about y. For example, x=100, width=-50 becomes
             // x=50, width=50.
+            float dwMirrorY = 0f;
             if (rect.width < 0)
             {
                 rect.width = Math.Abs(rect.width);
                 rect.x -= rect.width;
-                teky.transform.rotation = Quaternion.Euler(0, 180f, 0); 
+                dwMirrorY = 180f;
+                teky.transform.rotation = Quaternion.Euler(0, dwMirrorY, 0); 
             }
-            // A negative height flips the rect upward the same way and inverts the current
-            // rotation. Any rotation other than Vector3.one later overrides both flips.
+            // A negative height flips the rect upward the same way and turns the sprite 180°
+            // about x, keeping any mirror from the width. Any rotation other than Vector3.one
+            // later overrides both flips.
             if (rect.height < 0)
             {
                 rect.height = Math.Abs(rect.height);
                 rect.y -= rect.height;
-                teky.transform.rotation = Quaternion.Inverse(teky.transform.rotation); 
+                teky.transform.rotation = Quaternion.Euler(180f, dwMirrorY, 0); 
             }
 
 
@@ -793,24 +809,20 @@ namespace Assets._PlayerScript
         {
             foreach (var label in m_vtUILabel.Values)
             {
-                // Only active labels are destroyed. Inactive ones are just dropped from the
-                // dictionary.
-                if (label.isActiveAndEnabled)
-                {
-                    GameObject.Destroy(label);
-                }
+                // Hidden labels are destroyed too, with their GameObjects.
+                GameObject.Destroy(label.gameObject);
             }
             m_vtUILabel.Clear();
 
             foreach (var tex in m_vtUITexture.Values)
             {
-                GameObject.Destroy(tex);
+                GameObject.Destroy(tex.gameObject);
             }
             m_vtUITexture.Clear();
 
             foreach (var tex in m_vtMyFrameErase.Values)
             {
-                GameObject.Destroy(tex);
+                GameObject.Destroy(tex.gameObject);
             }
             m_vtMyFrameErase.Clear();
         }

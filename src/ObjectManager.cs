@@ -18,8 +18,7 @@ namespace Assets._PlayerScript
             static public GameObject GetObject(string sPath)
             {
                 // A cached entry that compares equal to null has been destroyed by Unity; it is
-                // removed and null is returned without searching the scene again, so the next call
-                // for the same path runs GameObject.Find afresh.
+                // removed and the scene is searched again for a live object at the path.
                 if (m_dicGameObject.ContainsKey(sPath))
                 {
                     if (m_dicGameObject[sPath] != null)
@@ -29,7 +28,7 @@ namespace Assets._PlayerScript
                     else
                     {
                         m_dicGameObject.Remove(sPath);
-                        return null;
+                        return GetObject(sPath);
                     }
                 }
                 else
