@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Assets._PlayerScript
@@ -313,6 +315,7 @@ namespace Assets._PlayerScript
                 using (FileStream fs = new FileStream(sPath, FileMode.Open, FileAccess.Read))
                 {
                     BinaryFormatter bf = new BinaryFormatter();
+                    bf.Binder = new SaveDataBinder();
                     data = (SaveData)bf.Deserialize(fs);
                 }
             }
@@ -321,5 +324,43 @@ namespace Assets._PlayerScript
 
 
 
+    }
+
+    /// <summary>
+    /// Lets a save file name only the types a save holds: the game's own serializable classes,
+    /// and primitives, strings, dates, lists and dictionaries of them (with the dictionaries'
+    /// default comparer). Any other type throws.
+    /// </summary>
+    class SaveDataBinder : SerializationBinder
+    {
+        static readonly Assembly m_gameAssembly = typeof(SaveData).Assembly;
+        static readonly List<Type> m_vtCollections = new List<Type> { typeof(List<>), typeof(Dictionary<,>), typeof(KeyValuePair<,>),
+            EqualityComparer<int>.Default.GetType().GetGenericTypeDefinition() };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            // Only the game's assembly and the framework's core one are looked in; no other is loaded.
+            Type type = Type.GetType(typeName + ", " + assemblyName,
+                a => a.Name == m_gameAssembly.GetName().Name ? m_gameAssembly : a.Name == "mscorlib" ? typeof(object).Assembly : null, null, false);
+            if (type == null || !IsSaveType(type))
+            {
+                throw new SerializationException("not a save data type: " + typeName);
+            }
+            return type;
+        }
+
+        static bool IsSaveType(Type type)
+        {
+            if (type.IsArray)
+            {
+                return IsSaveType(type.GetElementType());
+            }
+            if (type.IsGenericType)
+            {
+                return m_vtCollections.Contains(type.GetGenericTypeDefinition()) && type.GetGenericArguments().All(IsSaveType);
+            }
+            return type.IsPrimitive || type == typeof(string) || type == typeof(DateTime)
+                || (type.Assembly == m_gameAssembly && type.IsSerializable);
+        }
     }
 }
