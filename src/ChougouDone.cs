@@ -39,6 +39,7 @@ namespace Assets._PlayerScript
 		
 		protected override void Success()
 		{
+			Global.GetInstance().AudioSound.PlayAsSE("料理", true);
 			// Marks the recipe as known after a success.
 			m_target_item.GetItemValue().KnowhowLV = 3;
 

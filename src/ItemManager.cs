@@ -138,17 +138,18 @@ namespace Assets._PlayerScript
         }
 
         /// <summary>
-        /// Matches a recipe by ingredient set. Every needed item must be present and the counts
-        /// must be equal, so the order of the ingredients does not matter. If nothing matches, the
-        /// fallback is the "失敗作" entry, which must exist in the table or the indexer throws.
+        /// Matches a recipe by ingredient set. Every needed item must be present as many times as
+        /// the recipe lists it and the counts must be equal, so the order of the ingredients does
+        /// not matter. If nothing matches, the fallback is the "失敗作" entry, which must exist in
+        /// the table or the indexer throws.
         /// </summary>
         public static Item GetItemFromItemList(List<Item> items)
         {
-            if( m_vtItemMaster.Any(s=> s.Value.NeededItemList.All(i=>items.Contains(i)) && items.Count == s.Value.NeededItemList.Count) )
+            if( m_vtItemMaster.Any(s=> s.Value.NeededItemList.All(i=>items.Count(t => t == i) == s.Value.NeededItemList.Count(t => t == i)) && items.Count == s.Value.NeededItemList.Count) )
             {
                 // First returns the first item in dictionary order whose ingredients match, so
                 // when two recipes share an ingredient set only one of them is ever produced.
-                return m_vtItemMaster.Values.First(s => s.NeededItemList.All(i => items.Contains(i)) && items.Count == s.NeededItemList.Count);
+                return m_vtItemMaster.Values.First(s => s.NeededItemList.All(i => items.Count(t => t == i) == s.NeededItemList.Count(t => t == i)) && items.Count == s.NeededItemList.Count);
             }
             return m_vtItemMaster["失敗作"];
         }
@@ -209,9 +210,8 @@ namespace Assets._PlayerScript
 
         public static int GetHomeItemCnt()
         {
-            // Iterates over carried items only, so home stock of an item the player does not carry
-            // is not counted.
-            return GetHavingItemCommandList().Sum(s => Global.GetInstance().m_Savedata.m_ItemsDataList[s.CommandStr].m_home_having_cnt);
+            // Iterates over the items stored at home, whether or not the player also carries them.
+            return GetAzukeItemCommandList().Sum(s => Global.GetInstance().m_Savedata.m_ItemsDataList[s.CommandStr].m_home_having_cnt);
         }
 
         public static int GetShukkaMoney(string skey)

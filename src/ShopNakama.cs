@@ -237,6 +237,7 @@ namespace Assets._PlayerScript
                 case EShopNakama.E_CHOICE_PLACE:
                     if (m_tPlaceCommand != null)
                     {
+                        m_tMessageDisp.Draw();
                         m_tPlaceCommand.Draw();
                     }
                     break;
